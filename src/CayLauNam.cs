@@ -102,9 +102,7 @@ public class CayLauNam : MonoBehaviour
             // Elapsed real seconds since the last saved tick. Example: saved 90000, now 90300, so
             // hieu = 300.
             int hieu = timeDungGame - timethoat;
-            // This reads a global "dungphanbon" key. Elsewhere the key is suffixed with the object
-            // name.
-            if (PlayerPrefs.GetInt("dungphanbon") == 1)
+            if (PlayerPrefs.GetInt("dungphanbon" + this.gameObject.name) == 1)
             {
                 this.transform.GetChild(2).gameObject.SetActive(true);
             }
@@ -126,6 +124,11 @@ public class CayLauNam : MonoBehaviour
                 trong = StartCoroutine(cayLon());
             }
 
+        }
+        // A tree placed and saved before its finishing tap has no timer yet: its growth starts now.
+        else if (PlayerPrefs.HasKey("x" + this.gameObject.name))
+        {
+            trongcay();
         }
     }
 
@@ -323,8 +326,7 @@ public class CayLauNam : MonoBehaviour
         }
         int total = PlayerPrefs.GetInt("succhua") + slMua;
 
-        // If storage would overflow, nothing is collected. The fertilizer flag is still cleared
-        // and a new cycle still starts below, so the ripe fruit is lost.
+        // If storage would overflow, nothing is collected and the ripe fruit waits for space.
         if (total > PlayerPrefs.GetInt("succhuamax"))
         {
             Manager.instance.ThongBao("Không đủ chỗ trống trong kho!", "Not enough space in depot!", "Tidak cukup ruang di depo!", this.transform.position);
@@ -362,11 +364,10 @@ public class CayLauNam : MonoBehaviour
             PlayerPrefs.DeleteKey("timethoat" + this.gameObject.name);
             DialogDonHang.instance.CheckDonHang();
             btnSetting.instance.thuHoach();
+            PlayerPrefs.SetInt("dungphanbon" + this.gameObject.name, 0);
+
+            trongcay();
         }
-
-        PlayerPrefs.SetInt("dungphanbon" + this.gameObject.name, 0);
-
-        trongcay();
     }
 
     public void Skip()

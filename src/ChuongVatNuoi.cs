@@ -35,7 +35,6 @@ public class ChuongVatNuoi : MonoBehaviour {
             transform.position = Manager.instance.posStart(transform.position);
             SetOder();
             SetOderBuild();
-            LuuGame();
         }
 
         timeXayDung = Manager.instance.vn.data[idchuong].timexay;
@@ -356,7 +355,7 @@ public class ChuongVatNuoi : MonoBehaviour {
         int ss = Manager.instance.vn.data[idchuong].sanluong + PlayerPrefs.GetInt("level" + gameObject.name) - 1 + Manager.instance.vn.data[idchuong].sanluongphan + PlayerPrefs.GetInt("level" + gameObject.name) - 1;
         // The harvest is refused whole, with no partial collection, if the depot total would pass
         // succhuamax. The state then stays "thuhoach" so the pen can be tapped again.
-        if (PlayerPrefs.GetInt("succhua") + ss + Manager.instance.vn.data[idchuong].sanluongphan > PlayerPrefs.GetInt("succhuamax")) {
+        if (PlayerPrefs.GetInt("succhua") + ss > PlayerPrefs.GetInt("succhuamax")) {
             Manager.instance.ThongBao("Không đủ chỗ trống trong kho!", "Not enough space in depot!", "Tidak cukup ruang di depo!", transform.position);
         } else {
             Manager.instance.tangKho(ss);

@@ -71,8 +71,8 @@ public class NhaMay : MonoBehaviour
         int a = PlayerPrefs.GetInt("time1" + gameObject.name);
         int b = PlayerPrefs.GetInt("dangsanxuat" + gameObject.name); // đang sản xuất
         // c is the total remaining queue time. Slot 1 contributes its saved countdown time1, and
-        // every later slot contributes its full timesanxuat. Example: time1=30 with two more items
-        // of 60 and 90 gives c=180.
+        // every later slot its saved time (timesanxuat less the level reduction). Example: time1=30
+        // with two more items of 60 and 90 gives c=180.
         int c = 0; // tổng thời gian đang sx
         // Holds the per-slot durations in queue order, so that the partial-catch-up branch can
         // walk them cumulatively.
@@ -86,10 +86,19 @@ public class NhaMay : MonoBehaviour
             }
             else
             {
-                mangthoigiansx.Add(Manager.instance.ct.data[idcongtrinh].vp[PlayerPrefs.GetInt("idtrongnhamay" + i + gameObject.name)].timesanxuat);
-                c += Manager.instance.ct.data[idcongtrinh].vp[PlayerPrefs.GetInt("idtrongnhamay" + i + gameObject.name)].timesanxuat;
+                mangthoigiansx.Add(PlayerPrefs.GetInt("time" + i + gameObject.name));
+                c += PlayerPrefs.GetInt("time" + i + gameObject.name);
             }    
         }    
+
+        // Goods finished before the quit wait under child 5, each slot with its own product.
+        for(int i = 1; i <= PlayerPrefs.GetInt("hoanthanh" + gameObject.name); i++)
+        {
+            transform.GetChild(5).GetChild(i - 1).gameObject.SetActive(true);
+            transform.GetChild(5).GetChild(i - 1).GetComponent<SpriteRenderer>().sprite = Manager.instance.mangSpNhaMay[PlayerPrefs.GetInt("idhoanthanh" + i + gameObject.name)];
+
+            transform.GetChild(1).GetChild(0).gameObject.SetActive(false);
+        }
 
         // Branch order matters. When everything queued has finished, c covers the whole queue.
         // When time < a, only the first item's remaining time is being waited on. The last branch
@@ -97,21 +106,6 @@ public class NhaMay : MonoBehaviour
         if(time >= c)
         {
             // đã sx xong hết
-            if(PlayerPrefs.GetInt("hoanthanh" + gameObject.name) > 0)
-            {
-                for(int i = 1; i <= PlayerPrefs.GetInt("hoanthanh" + gameObject.name); i++)
-                {
-                    idsanpham = PlayerPrefs.GetInt("idtrongnhamay" + i + gameObject.name);
-
-                    // This always uses the last finished index rather than i, so on every pass it
-                    // redraws the same single slot under child 5.
-                    transform.GetChild(5).GetChild(PlayerPrefs.GetInt("hoanthanh" + gameObject.name) - 1).gameObject.SetActive(true);
-                    transform.GetChild(5).GetChild(PlayerPrefs.GetInt("hoanthanh" + gameObject.name) - 1).GetComponent<SpriteRenderer>().sprite = Manager.instance.mangSpNhaMay[Manager.instance.ct.data[idcongtrinh].vp[idsanpham].idvatpham];
-
-                    transform.GetChild(1).GetChild(0).gameObject.SetActive(false);
-                }    
-            }    
-            else
             {
                 // The first catch-up after a full offline run moves each queued item into the
                 // finished list. It bumps the "hoanthanh" counter before writing
@@ -143,6 +137,7 @@ public class NhaMay : MonoBehaviour
             // The first item is still running, so the countdown resumes from its remaining time.
             // Example: a=30 with 12 seconds offline leaves 18.
             this.time = a - time;
+            PlayerPrefs.SetInt("time1" + gameObject.name, this.time);
             idsanpham = PlayerPrefs.GetInt("idtrongnhamay1" + gameObject.name);
             StartCoroutine(sx());
         }
@@ -183,11 +178,12 @@ public class NhaMay : MonoBehaviour
                     // Unfinished items are shifted down to start at slot 1, which keeps the queue
                     // compact for sx(), since sx() always reads slot 1 next.
                     PlayerPrefs.SetInt("idtrongnhamay" + z + gameObject.name, PlayerPrefs.GetInt("idtrongnhamay" + i + gameObject.name));
+                    PlayerPrefs.SetInt("time" + z + gameObject.name, (int)mangthoigiansx[i - 1]);
                     if(z == 1)
                     {
-                        // This uses only the slot's own duration minus the total elapsed time, not
-                        // the cumulative end t minus elapsed.
-                        this.time = (int)mangthoigiansx[i - 1] - time;
+                        // What is left of the running slot: its cumulative end t minus elapsed.
+                        this.time = t - time;
+                        PlayerPrefs.SetInt("time1" + gameObject.name, this.time);
                         idsanpham = PlayerPrefs.GetInt("idtrongnhamay" + i + gameObject.name);
 
                         transform.GetChild(1).GetChild(0).gameObject.SetActive(true);
@@ -941,14 +937,14 @@ public class NhaMay : MonoBehaviour
             {
                 transform.GetChild(1).GetChild(0).gameObject.SetActive(true);
 
-                // Shifts the remaining queue down by one slot. The last old slot key is left in
-                // place. Slot 1's time is reset to its full duration before its production starts.
+                // Shifts the remaining queue down by one slot, with the times saved when each job
+                // was queued. The last old slot key is left in place.
                 for (int i = 1; i <= PlayerPrefs.GetInt("dangsanxuat" + gameObject.name); i++)
                 {
                     PlayerPrefs.SetInt("idtrongnhamay" + i + gameObject.name, PlayerPrefs.GetInt("idtrongnhamay" + (i+1) + gameObject.name));
+                    PlayerPrefs.SetInt("time" + i + gameObject.name, PlayerPrefs.GetInt("time" + (i+1) + gameObject.name));
                     if (i == 1)
                     {
-                        PlayerPrefs.SetInt("time1" + gameObject.name, Manager.instance.ct.data[idcongtrinh].vp[PlayerPrefs.GetInt("idtrongnhamay" + i + gameObject.name)].timesanxuat);
                         sanxuat(PlayerPrefs.GetInt("idtrongnhamay" + i + gameObject.name));
                     }
                 }

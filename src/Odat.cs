@@ -397,12 +397,10 @@ public class Odat : MonoBehaviour
         {
             StartCoroutine(delayHd());
         }
-        // The price is read from the previously planted crop's index, because idCay is only set to
-        // j further down.
-        if (PlayerPrefs.GetInt("usd") >= Manager.instance.ns.data[idCay].giamua)
+        if (PlayerPrefs.GetInt("usd") >= Manager.instance.ns.data[j].giamua)
         {
             transform.GetChild(6).gameObject.SetActive(false);
-            Manager.instance.TangUsd(-Manager.instance.ns.data[idCay].giamua);
+            Manager.instance.TangUsd(-Manager.instance.ns.data[j].giamua);
             if(PlayerPrefs.GetInt("huongdan") == 9)
             {
                 DialogTrongNongSan.instance.dong();
@@ -668,6 +666,8 @@ public class Odat : MonoBehaviour
             DialogXemTime.instance.imgFill.fillAmount = (timegoc - time) * 1f / timegoc;
         }
         yield return new WaitForSeconds(1f);
+        // A plot harvested during this wait (after a gold skip) is empty: nothing is left to grow.
+        if (!checkTrong) yield break;
         time--;
         // Progress is saved every tick so LuuGame can rebuild it after the game is closed.
         PlayerPrefs.SetInt("idodat" + gameObject.name, idCay);
