@@ -46,7 +46,7 @@ namespace StandIn
             if (dataDir == null)
             {
                 var d = new DirectoryInfo(AppContext.BaseDirectory);
-                while (d != null && !Directory.Exists(System.IO.Path.Combine(d.FullName, "data", "prefabs"))) d = d.Parent;
+                while (d != null && !File.Exists(System.IO.Path.Combine(d.FullName, "data", "scene0.json"))) d = d.Parent;
                 if (d == null) d = new DirectoryInfo(Directory.GetCurrentDirectory());
                 dataDir = System.IO.Path.Combine(d.FullName, "data");
             }
