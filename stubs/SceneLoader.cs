@@ -365,7 +365,7 @@ namespace StandIn
                         foreach (var t in asm.GetTypes())
                         {
                             types[t.FullName.Replace('+', '.')] = t;
-                            if (!types.ContainsKey(t.Name) || asm == Engine.GameAssembly) types[t.Name] = t;
+                            if (!types.ContainsKey(t.Name) || (asm == Engine.GameAssembly && !t.IsNested)) types[t.Name] = t;
                         }
             }
             Type r;
