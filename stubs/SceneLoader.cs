@@ -25,7 +25,7 @@ namespace StandIn
         class Pending { public Component comp; public JsonElement fields; public List<GameObject> roots; }
         readonly List<Pending> pending = new List<Pending>();
 
-        public SceneLoader(string dataDir) { dir = dataDir; }
+        public SceneLoader(string dataDir) { dir = dataDir; PersistentCall.invoke = InvokePersistent; }
 
         /// <summary>data/sceneN.json, or every data/sceneN/*.json in name order: an array of root objects.</summary>
         public List<GameObject> LoadScene(int index)
@@ -151,30 +151,33 @@ namespace StandIn
             return c;
         }
 
-        UnityAction Persistent(string call, GameObject owner, List<GameObject> roots)
+        PersistentCall Persistent(string call, GameObject owner, List<GameObject> roots)
         {
             // "PATH>Method" or "PATH>Method(arg)"
             int gt = call.LastIndexOf('>');
-            string path = call.Substring(0, gt), method = call.Substring(gt + 1), arg = null;
-            int par = method.IndexOf('(');
-            if (par >= 0) { arg = method.Substring(par + 1, method.Length - par - 2); method = method.Substring(0, par); }
-            var target = Resolve(path, owner, roots);
-            if (target == null) { Engine.Error("data: onClick target " + path + " not found"); return () => { }; }
-            return () =>
+            var p = new PersistentCall { method = call.Substring(gt + 1) };
+            int par = p.method.IndexOf('(');
+            if (par >= 0) { p.arg = p.method.Substring(par + 1, p.method.Length - par - 2); p.method = p.method.Substring(0, par); }
+            p.target = Resolve(call.Substring(0, gt), owner, roots);
+            if (p.target == null) Engine.Error("data: onClick target " + call + " not found");
+            return p;
+        }
+
+        internal static void InvokePersistent(PersistentCall p)
+        {
+            var t = p.target;
+            if (t == null) return;
+            if (p.method == "SetActive") { t.SetActive(bool.Parse(p.arg)); return; }
+            foreach (var b in t.components.OfType<MonoBehaviour>().ToArray())
             {
-                var t = target;
-                if (method == "SetActive") { t.SetActive(bool.Parse(arg)); return; }
-                foreach (var b in t.components.OfType<MonoBehaviour>().ToArray())
-                {
-                    var mi = b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                        .FirstOrDefault(m => m.Name == method && m.GetParameters().Length == (arg == null ? 0 : 1));
-                    if (mi == null) continue;
-                    var r = Engine.Invoke(b, mi, arg == null ? null : new[] { ParseArg(arg, mi.GetParameters()[0].ParameterType) });
-                    if (r is IEnumerator) b.StartCoroutine((IEnumerator)r);
-                    return;
-                }
-                Engine.Error("onClick: no " + method + " on " + t.transform.Path());
-            };
+                var mi = b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                    .FirstOrDefault(m => m.Name == p.method && m.GetParameters().Length == (p.arg == null ? 0 : 1));
+                if (mi == null) continue;
+                var r = Engine.Invoke(b, mi, p.arg == null ? null : new[] { ParseArg(p.arg, mi.GetParameters()[0].ParameterType) });
+                if (r is IEnumerator) b.StartCoroutine((IEnumerator)r);
+                return;
+            }
+            Engine.Error("onClick: no " + p.method + " on " + t.transform.Path());
         }
 
         public static object ParseArg(string s, Type t)
@@ -337,7 +340,8 @@ namespace StandIn
             if (v is UnityEventBase)
             {
                 var e = (UnityEventBase)Activator.CreateInstance(t);
-                e.persistent.AddRange(((UnityEventBase)v).persistent);
+                foreach (var p in ((UnityEventBase)v).persistent)
+                    e.persistent.Add(new PersistentCall { target = (GameObject)CopyValue(p.target, map), method = p.method, arg = p.arg });
                 return e;
             }
             if (v is IList && t.IsGenericType)

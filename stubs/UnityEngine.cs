@@ -56,7 +56,8 @@ namespace UnityEngine
         public GameObject(string name)
         {
             this.name = name;
-            _transform = new Transform();
+            // Every transform is a RectTransform here, so that a UI script's RectTransform is its own transform.
+            _transform = new RectTransform();
             _transform.go = this;
             components.Add(_transform);
         }

@@ -9,10 +9,18 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
+    /// <summary>A call wired in the scene: a method of a script on the target object, with an optional argument.</summary>
+    internal class PersistentCall
+    {
+        public GameObject target;
+        public string method, arg;
+        internal static Action<PersistentCall> invoke;
+    }
+
     public class UnityEventBase
     {
         /// <summary>Calls wired in the scene; RemoveAllListeners leaves them, as in Unity.</summary>
-        internal List<UnityAction> persistent = new List<UnityAction>();
+        internal List<PersistentCall> persistent = new List<PersistentCall>();
         internal List<UnityAction> runtime = new List<UnityAction>();
         public void RemoveAllListeners() { runtime.Clear(); }
     }
@@ -23,7 +31,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) { runtime.Remove(call); }
         public void Invoke()
         {
-            foreach (var a in persistent.ToArray()) a();
+            foreach (var a in persistent.ToArray()) PersistentCall.invoke(a);
             foreach (var a in runtime.ToArray()) a();
         }
     }
