@@ -475,6 +475,8 @@ namespace StandIn
         {
             var g = Need(path);
             if (g == null) return;
+            var s = g._transform.lossyScale;
+            if (s.x == 0 || s.y == 0) { Out("(" + path + " is not shown)"); return; }
             pointerOverUI = true;
             try
             {
