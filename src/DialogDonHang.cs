@@ -20,6 +20,8 @@ public class DialogDonHang : MonoBehaviour
 
     private void Awake()
     {
+        // Set before the slots that checkSoDh switches on start, since DonHang.Start reads it.
+        instance = this;
         // First run only: seeds the eight order slots dh0..dh7 with distinct order indices so no
         // two slots start on the same order.
         if (!PlayerPrefs.HasKey("dh0"))
@@ -36,13 +38,6 @@ public class DialogDonHang : MonoBehaviour
         // Runs in Awake so the slot objects for the current level are active before their own
         // Start reads PlayerPrefs.
         checkSoDh();
-    }
-
-    void Start()
-    {
-        // Set in Start, not Awake, so DonHang.Start must run after this; if a DonHang starts
-        // first, instance is still null there.
-        instance = this;
     }
 
     public void checkTotal()

@@ -357,7 +357,20 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public string state = "";
-        public void Play(string stateName, int layer, float normalizedTime) { state = stateName; }
+        /// <summary>What a clip shows, as the data gives it: "State>child/path" scales that child to one when
+        /// the state plays (the curves and art are not here).</summary>
+        public string[] clips = new string[0];
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            state = stateName;
+            foreach (var c in clips)
+            {
+                var p = c.Split('>');
+                if (p[0] != stateName) continue;
+                var g = p[1] == "." ? gameObject : StandIn.Engine.Descend(gameObject, ("." + "/" + p[1]).Split('/'), 1, false);
+                if (g != null) g.transform.localScale = Vector3.one;
+            }
+        }
     }
 
     public class Collider2D : Behaviour { }
