@@ -129,7 +129,7 @@ public class DialogMoROng : MonoBehaviour
             }
             else
             {
-                Manager.instance.ThongBaoCanvas("Không đủ tiền!", "Not enough money!", "Koin tidak cukup!");
+                Manager.instance.ThongBaoCanvas("Không đủ tiền!", "Not enough money!", "Tidak cukup uang!");
             }
             
         }

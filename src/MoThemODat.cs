@@ -184,8 +184,10 @@ public class MoThemODat : MonoBehaviour
     public void MoXayDung()
     {
         // Children: 0 is the locked look, 1 the build timer, 2 the finished fences and 3 the
-        // unlockable marker.
-        DialogMission.instance.checknvmodat();
+        // unlockable marker. A countdown that LuuGame resumes has its saved time and was counted
+        // for the mission when it was bought, so only a new purchase counts.
+        if (!PlayerPrefs.HasKey("time" + gameObject.name))
+            DialogMission.instance.checknvmodat();
         transform.GetChild(0).gameObject.SetActive(false);
         transform.GetChild(1).gameObject.SetActive(true);
         transform.GetChild(3).gameObject.SetActive(false);
