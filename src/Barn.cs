@@ -23,6 +23,7 @@ public class Barn : MonoBehaviour
     private readonly float Y_CORRECT = Mathf.Cos(-0.5235988f) * Mathf.Sqrt(2f) ;
     private Coroutine move;
     public bool checkDiChuyen;
+    int quayCu;
     public int idcongtrinh;
     bool checkXayDung;
     int timeXayDung;
@@ -121,7 +122,7 @@ public class Barn : MonoBehaviour
                         DialogTimeXay.instance.show(this.gameObject.name, transform.GetChild(1).position);
                         // There is no zero padding, so 65 seconds shows as "1:5".
                         DialogTimeXay.instance.txtTime.text = timeXayDung / 60 + ":" + timeXayDung % 60;
-                        DialogTimeXay.instance.imgFill.fillAmount = (float)(Manager.instance.ct.data[idcongtrinh].timexay - timeXayDung) / (float)Manager.instance.ct.data[idcongtrinh].timexay;
+                        DialogTimeXay.instance.imgFill.fillAmount = (float)(timegoc - timeXayDung) / (float)(timegoc);
                     }
                     else
                     {
@@ -256,6 +257,7 @@ public class Barn : MonoBehaviour
 
         DialogMove.instance.Open();
         DialogMove.instance.posOld = this.transform.position;
+        quayCu = PlayerPrefs.GetInt("quay" + this.gameObject.name);
         DialogMove.instance.btnYes.onClick.AddListener(ButtonYes);
         DialogMove.instance.btnNo.onClick.AddListener(ButtonNo);
         DialogMove.instance.btnDelete.interactable = false;
@@ -299,9 +301,10 @@ public class Barn : MonoBehaviour
     }
     public void ButtonNo()
     {
-        if (PlayerPrefs.GetInt("quay" + this.gameObject.name) == 2)
+        if (PlayerPrefs.GetInt("quay" + this.gameObject.name) != quayCu)
         {
             transform.localScale = new Vector3(transform.localScale.x * -1, transform.localScale.y, transform.localScale.z);
+            PlayerPrefs.SetInt("quay" + this.gameObject.name, quayCu);
         }
         DialogMove.instance.Close();
         Manager.instance.TatLuoi();
@@ -322,7 +325,7 @@ public class Barn : MonoBehaviour
     public void ButtonRotate()
     {
 
-        if (PlayerPrefs.GetInt("quay" + this.gameObject.name) == 1)
+        if (PlayerPrefs.GetInt("quay" + this.gameObject.name) != 2)
         {
             PlayerPrefs.SetInt("quay" + this.gameObject.name, 2);
         }

@@ -28,6 +28,7 @@ public class CayLauNam : MonoBehaviour
     private float Y_CORRECT = Mathf.Cos(-0.5235988f) * Mathf.Sqrt(2f);
     Coroutine move;
     public bool checkDiChuyen;
+    int quayCu;
     public int idCay;
     public int time;
     public int timegoc;
@@ -449,6 +450,7 @@ public class CayLauNam : MonoBehaviour
         PlayerPrefs.SetInt("move", 2);
         DialogMove.instance.Open();
         DialogMove.instance.posOld = this.transform.position;
+        quayCu = PlayerPrefs.GetInt("quay" + this.gameObject.name);
         DialogMove.instance.btnYes.onClick.AddListener(ButtonYes);
         DialogMove.instance.btnNo.onClick.AddListener(ButtonNo);
         DialogMove.instance.btnDelete.interactable = true;
@@ -526,11 +528,12 @@ public class CayLauNam : MonoBehaviour
         if (PlayerPrefs.HasKey("x" + gameObject.name))
         {
 
-            // Cancel reverts a rotation saved as mirrored during this move by flipping again. The
-            // original cells are then marked occupied once more.
-            if (PlayerPrefs.GetInt("quay" + this.gameObject.name) == 2)
+            // Cancel reverts a rotation made during this move, on screen and in the saved facing.
+            // The original cells are then marked occupied once more.
+            if (PlayerPrefs.GetInt("quay" + this.gameObject.name) != quayCu)
             {
                 this.transform.localScale = new Vector3(this.transform.localScale.x * -1, this.transform.localScale.y, this.transform.localScale.z);
+                PlayerPrefs.SetInt("quay" + this.gameObject.name, quayCu);
             }
             DialogMove.instance.Close();
             Manager.instance.TatLuoi();

@@ -13,6 +13,7 @@ public class ChuongVatNuoi : MonoBehaviour {
     [SerializeField] float W_H_RATE;
     private Coroutine move;
     public bool checkDiChuyen, checkXayDung;
+    int quayCu;
     public int timeXayDung;
     public int idchuong;
     [SerializeField] GameObject phaoHoa;
@@ -407,6 +408,7 @@ public class ChuongVatNuoi : MonoBehaviour {
         PlayerPrefs.SetInt("move", 2);
         DialogMove.instance.Open();
         DialogMove.instance.posOld = transform.position;
+        quayCu = PlayerPrefs.GetInt("quay" + gameObject.name);
         DialogMove.instance.btnYes.onClick.AddListener(ButtonYes);
         DialogMove.instance.btnNo.onClick.AddListener(ButtonNo);
         DialogMove.instance.btnDelete.interactable = true;
@@ -492,10 +494,11 @@ public class ChuongVatNuoi : MonoBehaviour {
     public void ButtonNo() {
         if (!PlayerPrefs.HasKey("huongdan")) {
             if (PlayerPrefs.HasKey("x" + this.gameObject.name)) {
-                // Undoes an unsaved rotation by flipping back whenever the saved facing is 2.
-                // ButtonRotate has already flipped the scale.
-                if(PlayerPrefs.GetInt("quay" + gameObject.name) == 2) {
+                // Undoes a rotation made during this move: ButtonRotate has already flipped the
+                // scale and saved the new facing.
+                if(PlayerPrefs.GetInt("quay" + gameObject.name) != quayCu) {
                     transform.localScale = new Vector3(transform.localScale.x * -1, transform.localScale.y, transform.localScale.z);
+                    PlayerPrefs.SetInt("quay" + gameObject.name, quayCu);
                 }
                 DialogMove.instance.Close();
                 Manager.instance.TatLuoi();

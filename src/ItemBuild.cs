@@ -472,7 +472,7 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 									o.SendMessage("checkTrung");
 									o.SendMessage("checkUsd",false);
 								}else{
-									Manager.instance.ThongBaoCanvas("Không đủ năng lượng!","Not enough enrgy!","Tidak cukup energi!");
+									Manager.instance.ThongBaoCanvas("Không đủ năng lượng!","Not enough energy!","Tidak cukup energi!");
 								}
 							}else
 							{
@@ -535,7 +535,7 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 									o.SendMessage("checkTrung");
 									o.SendMessage("checkUsd",true);
 								}else{
-									Manager.instance.ThongBaoCanvas("Không đủ năng lượng!","Not enough enrgy!","Tidak cukup energi!");
+									Manager.instance.ThongBaoCanvas("Không đủ năng lượng!","Not enough energy!","Tidak cukup energi!");
 								}
 							}else
 							{
@@ -579,7 +579,7 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 										o.SendMessage("checkTrung");
 										o.SendMessage("checkUsd",true);
 									}else{
-										Manager.instance.ThongBaoCanvas("Không đủ năng lượng!","Not enough enrgy!","Tidak cukup energi!");
+										Manager.instance.ThongBaoCanvas("Không đủ năng lượng!","Not enough energy!","Tidak cukup energi!");
 									}
 									// The hand moves to the confirm button even when the energy
 									// check failed and nothing was placed.

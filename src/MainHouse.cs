@@ -20,6 +20,7 @@ public class MainHouse : MonoBehaviour
 
     Coroutine move;
     public bool checkDiChuyen;
+    int quayCu;
 
     public int idcongtrinh;
 
@@ -156,6 +157,7 @@ public class MainHouse : MonoBehaviour
         PlayerPrefs.SetInt("move",2);
         DialogMove.instance.Open();
         DialogMove.instance.posOld = transform.position;
+        quayCu = PlayerPrefs.GetInt("quay" + gameObject.name);
         // AddListener adds one more handler on every call. The dialog buttons therefore gather a
         // handler each time a move begins.
         DialogMove.instance.btnYes.onClick.AddListener(ButtonYes);
@@ -209,9 +211,10 @@ public class MainHouse : MonoBehaviour
     }
     public void ButtonNo()
     {
-        if (PlayerPrefs.GetInt("quay" + gameObject.name) == 2)
+        if (PlayerPrefs.GetInt("quay" + gameObject.name) != quayCu)
         {
             transform.localScale = new Vector3(transform.localScale.x * -1, transform.localScale.y, transform.localScale.z);
+            PlayerPrefs.SetInt("quay" + gameObject.name, quayCu);
         }
         DialogMove.instance.Close();
         Manager.instance.TatLuoi();
@@ -233,7 +236,7 @@ public class MainHouse : MonoBehaviour
     public void ButtonRotate()
     {
         int yes = PlayerPrefs.GetInt("quay" + gameObject.name);
-        if (yes==1)
+        if (yes!=2)
         {
             PlayerPrefs.SetInt("quay" + gameObject.name,2);
         }

@@ -17,6 +17,7 @@ public class ManuFactory : MonoBehaviour {
     [SerializeField] private float W_H_RATE;
     private Coroutine move;
     public bool checkDiChuyen;
+    int quayCu;
     public bool checkXayDung;
     public int timeXayDung;
     public int idcongtrinh;
@@ -158,6 +159,7 @@ public class ManuFactory : MonoBehaviour {
         PlayerPrefs.SetInt("move", 2);
         DialogMove.instance.Open();
         DialogMove.instance.posOld = transform.position;
+        quayCu = PlayerPrefs.GetInt("quay" + gameObject.name);
         // Listeners are added each time a move begins. Nothing shown here removes them.
         DialogMove.instance.btnYes.onClick.AddListener(ButtonYes);
         DialogMove.instance.btnNo.onClick.AddListener(ButtonNo);
@@ -225,11 +227,11 @@ public class ManuFactory : MonoBehaviour {
     {
         if (PlayerPrefs.HasKey("x" + gameObject.name))
         {
-            // Rotation is not saved while moving, so a mirrored building is flipped back here.
-            // Only state 2 is handled.
-            if (PlayerPrefs.GetInt("quay" + gameObject.name) == 2)
+            // A rotation made while moving is undone, on screen and in the saved facing.
+            if (PlayerPrefs.GetInt("quay" + gameObject.name) != quayCu)
             {
                 transform.localScale = new Vector3(transform.localScale.x * -1, transform.localScale.y, transform.localScale.z);
+                PlayerPrefs.SetInt("quay" + gameObject.name, quayCu);
             }
             DialogMove.instance.Close();
             Manager.instance.TatLuoi();
@@ -268,6 +270,16 @@ public class ManuFactory : MonoBehaviour {
             Manager.instance.TatLuoi();
             Destroy(gameObject);
         }
+    }
+    public void DestroyOb()
+    {
+        PlayerPrefs.DeleteKey("x" + gameObject.name);
+        DialogPhaHuy.instance.Close();
+        Manager.instance.TangUsd(Manager.instance.ct.data[idcongtrinh].giamuausd - 10);
+        Manager.instance.tangCongNhan(Manager.instance.ct.data[idcongtrinh].congnhan + PlayerPrefs.GetInt("level" + gameObject.name) - 1);
+        DialogMove.instance.Close();
+        Manager.instance.TatLuoi();
+        Destroy(gameObject);
     }
     public void ButtonRotate()
     {

@@ -16,6 +16,7 @@ public class NhaMay : MonoBehaviour
 
     private Coroutine move;
     public bool checkDiChuyen, checkXayDung;
+    int quayCu;
     public int timeXayDung, idcongtrinh;
     [SerializeField] private GameObject phaoHoa;
 
@@ -453,6 +454,7 @@ public class NhaMay : MonoBehaviour
         DialogMove.instance.Open();
 
         DialogMove.instance.posOld = transform.position;
+        quayCu = PlayerPrefs.GetInt("quay" + gameObject.name);
 
         // Listeners are added on every move and never removed in this class, so repeated moves
         // stack handlers on the shared dialog buttons.
@@ -578,13 +580,13 @@ public class NhaMay : MonoBehaviour
         {
             if (PlayerPrefs.HasKey("x" + gameObject.name))
             {
-                // Undoes a rotation made during the move. This assumes the rotation was toggled an
-                // odd number of times.
-                if (PlayerPrefs.GetInt("quay" + gameObject.name) == 2)
+                // Undoes a rotation made during the move, on screen and in the saved facing.
+                if (PlayerPrefs.GetInt("quay" + gameObject.name) != quayCu)
                 {
                     // Flipping the x scale is how rotation is shown, so a double flip returns to
                     // the original orientation.
                     transform.localScale = new Vector3(transform.localScale.x * -1, transform.localScale.y, transform.localScale.z);
+                    PlayerPrefs.SetInt("quay" + gameObject.name, quayCu);
                 }
                 DialogMove.instance.Close();
                 Manager.instance.TatLuoi();

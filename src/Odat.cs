@@ -25,6 +25,7 @@ public class Odat : MonoBehaviour
 
     Coroutine move;
     public bool checkDiChuyen;
+    int quayCu;
     public int idCay;
     public int time;
     public int timegoc;
@@ -462,6 +463,7 @@ public class Odat : MonoBehaviour
         PlayerPrefs.SetInt("move", 2);
         DialogMove.instance.Open();
         DialogMove.instance.posOld = transform.position;
+        quayCu = PlayerPrefs.GetInt("quay" + gameObject.name);
         // Listeners are added on each move start and are not removed here, so they accumulate on
         // the shared dialog buttons.
         DialogMove.instance.btnYes.onClick.AddListener(ButtonYes);
@@ -558,9 +560,10 @@ public class Odat : MonoBehaviour
         {
             if (PlayerPrefs.HasKey("x" + gameObject.name))
             {
-                if (PlayerPrefs.GetInt("quay" + gameObject.name) == 2)
+                if (PlayerPrefs.GetInt("quay" + gameObject.name) != quayCu)
                 {
                     transform.localScale = new Vector3(transform.localScale.x * -1, transform.localScale.y, transform.localScale.z);
+                    PlayerPrefs.SetInt("quay" + gameObject.name, quayCu);
                 }
                 DialogMove.instance.Close();
                 Manager.instance.TatLuoi();

@@ -24,6 +24,7 @@ public class SmallHouse : MonoBehaviour {
     private float W_H_RATE;
     private Coroutine move;
     public bool checkDiChuyen;
+    int quayCu;
     public bool checkXayDung;
     public int timeXayDung;
     public int idcongtrinh;
@@ -180,6 +181,7 @@ public class SmallHouse : MonoBehaviour {
         PlayerPrefs.SetInt("move", 2);
         DialogMove.instance.Open();
         DialogMove.instance.posOld = transform.position;
+        quayCu = PlayerPrefs.GetInt("quay" + gameObject.name);
         // Listeners are added each time a move begins and are never removed in this file.
         DialogMove.instance.btnYes.onClick.AddListener(ButtonYes);
         DialogMove.instance.btnNo.onClick.AddListener(ButtonNo);
@@ -249,10 +251,10 @@ public class SmallHouse : MonoBehaviour {
         // The whole cancel action is disabled while a tutorial ("huongdan") key exists.
         if(!PlayerPrefs.HasKey("huongdan")) {
             if(PlayerPrefs.HasKey("x" + gameObject.name)) {
-                // Undoes an unsaved rotation by flipping once more when the saved value is 2. This
-                // relies on ButtonRotate having already written the toggled value.
-                if(PlayerPrefs.GetInt("quay" + gameObject.name) == 2) {
+                // Undoes a rotation made during this move, on screen and in the saved facing.
+                if(PlayerPrefs.GetInt("quay" + gameObject.name) != quayCu) {
                     transform.localScale = new Vector3(transform.localScale.x * -1, transform.localScale.y, transform.localScale.z);
+                    PlayerPrefs.SetInt("quay" + gameObject.name, quayCu);
                 }
                 DialogMove.instance.Close();
                 Manager.instance.TatLuoi();

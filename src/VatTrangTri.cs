@@ -29,6 +29,7 @@ public class VatTrangTri : MonoBehaviour
     private float W_H_RATE;
     private Coroutine move;
     public bool checkDiChuyen;
+    int quayCu;
     public bool checkXayDung;
     public int timeXayDung;
     public int idtrangtri;
@@ -198,6 +199,7 @@ public class VatTrangTri : MonoBehaviour
         PlayerPrefs.SetInt("move", 2);
         DialogMove.instance.Open();
         DialogMove.instance.posOld = transform.position;
+        quayCu = PlayerPrefs.GetInt("quay" + gameObject.name);
         // Listeners are added, not replaced, so each move session adds handlers to the shared
         // dialog buttons.
         DialogMove.instance.btnYes.onClick.AddListener(ButtonYes);
@@ -283,11 +285,12 @@ public class VatTrangTri : MonoBehaviour
     {
         if (PlayerPrefs.HasKey("x" + gameObject.name)) // da mua
         {
-            // Rotation during the move already flipped the scale and saved state, so a saved value
-            // of 2 is flipped back here before restoring the position.
-            if (PlayerPrefs.GetInt("quay" + gameObject.name) == 2)
+            // Rotation during the move already flipped the scale and saved state, so both are put
+            // back to the facing at the start of the move before restoring the position.
+            if (PlayerPrefs.GetInt("quay" + gameObject.name) != quayCu)
             {
                 transform.localScale = new Vector3(transform.localScale.x * -1, transform.localScale.y, transform.localScale.z);
+                PlayerPrefs.SetInt("quay" + gameObject.name, quayCu);
             }
             DialogMove.instance.Close();
             Manager.instance.TatLuoi();
