@@ -27,8 +27,8 @@ public class DialogShop : MonoBehaviour {
     void Start() {
         // Set in Start, so callers running before this Start see a null instance.
         instance = this;
-        // The title is set here as well because choonshop(0) changes nothing while the tutorial
-        // key exists.
+        // The title is set here as well because choonshop(0) is skipped while the tutorial key
+        // exists: there it would only show its "Follow the instructions!" notice at start.
         if (Application.systemLanguage == SystemLanguage.Vietnamese) {
             titleShop.text = nameVN[0];
         }
@@ -37,7 +37,8 @@ public class DialogShop : MonoBehaviour {
         }
         else
             titleShop.text = nameENG[0];
-        choonshop(0);
+        if (!PlayerPrefs.HasKey("huongdan"))
+            choonshop(0);
     }
     public void Open() {
         if (PlayerPrefs.HasKey("huongdan")){
