@@ -35,6 +35,8 @@ public class DialogMission : MonoBehaviour
     }
     public void Open()
     {
+        // The totals were set only at Start and on a collect, so they went stale while closed.
+        setMoney();
         // No "huongdan" key and step 20 both open with the animation; at any other tutorial step
         // the panel does not animate open, though camera lock and the settings toggle still run.
         if (!PlayerPrefs.HasKey("huongdan"))
