@@ -41,6 +41,7 @@ public class Odat : MonoBehaviour
     Vector3 posOld;
     Vector3 posNew;
     float downTime;
+    Coroutine lon;
 
     void Start()
     {
@@ -115,7 +116,7 @@ public class Odat : MonoBehaviour
                 // Remaining time is the saved countdown minus offline seconds, e.g. 600 saved and
                 // 300 away leaves 300.
                 time = PlayerPrefs.GetInt("timeodat" + gameObject.name) - timehientai;
-                StartCoroutine(cayLon());
+                lon = StartCoroutine(cayLon());
             }
             if (PlayerPrefs.GetInt("dungphanbon" + gameObject.name) == 1)
             {
@@ -415,7 +416,13 @@ public class Odat : MonoBehaviour
             time = timegoc;
             checkTrong = true;
             StartCoroutine(trong());
-            StartCoroutine(cayLon());
+            // A chain still waiting from the crop harvested just before (after a gold skip) must
+            // not tick the new crop too.
+            if (lon != null)
+            {
+                StopCoroutine(lon);
+            }
+            lon = StartCoroutine(cayLon());
             // A new planting always starts unfertilised.
             PlayerPrefs.SetInt("dungphanbon" + gameObject.name, 0);
         }
@@ -695,7 +702,7 @@ public class Odat : MonoBehaviour
         // sprite and animation.
         if (time > 0)
         {
-            StartCoroutine(cayLon());
+            lon = StartCoroutine(cayLon());
         }
         else
         {
