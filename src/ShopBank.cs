@@ -18,6 +18,11 @@ public class ShopBank : MonoBehaviour
         setTien();
         SelectUSD(1000);
     }
+    // Balances can change while the bank tab is hidden, so the totals are reloaded on each show.
+    void OnEnable()
+    {
+        setTien();
+    }
     public void SelectUSD(int usd) {
         chonsoTien = usd;
         if (Application.systemLanguage == SystemLanguage.Vietnamese)
