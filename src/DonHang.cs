@@ -26,14 +26,6 @@ public class DonHang : MonoBehaviour, IPointerClickHandler
         // Reads the order index saved for this slot; it is also an index into Manager.mangDH.
         iddh = PlayerPrefs.GetInt("dh" + id);
         ganDonHang();
-        // Slot 0 fills the detail panel at startup and wires the dialog buttons to itself until
-        // another slot is clicked.
-        if(id ==0)
-        {
-            DialogDonHang.instance.HienDetail(iddh);
-            DialogDonHang.instance.btnBan.onClick.AddListener(Ban);
-            DialogDonHang.instance.btnDel.onClick.AddListener(Xoa);
-        }
         checkHoanThanh();
 
         // A saved countdown means the order was discarded before the last exit; the time spent
@@ -59,18 +51,31 @@ public class DonHang : MonoBehaviour, IPointerClickHandler
                 time = PlayerPrefs.GetInt("timedh" + id) - (timehientai - PlayerPrefs.GetInt("timethoatdh" + id));
                 transform.GetChild(0).gameObject.SetActive(false);
                 transform.GetChild(1).gameObject.SetActive(true);
-                DialogDonHang.instance.detail.gameObject.SetActive(false);
-                DialogDonHang.instance.wait.gameObject.SetActive(true);
-                DialogDonHang.instance.btnBan.transform.GetChild(0).gameObject.SetActive(false);
-                DialogDonHang.instance.btnBan.transform.GetChild(1).gameObject.SetActive(true);
+                // The shared panel shows the wait only for slot 0, the slot the buttons act on.
+                if (id == 0)
+                {
+                    DialogDonHang.instance.detail.gameObject.SetActive(false);
+                    DialogDonHang.instance.wait.gameObject.SetActive(true);
+                    DialogDonHang.instance.btnBan.transform.GetChild(0).gameObject.SetActive(false);
+                    DialogDonHang.instance.btnBan.transform.GetChild(1).gameObject.SetActive(true);
+                }
                 StartCoroutine(xoa());
             }
+        }
+        // Slot 0 fills the detail panel at startup, after any new order above, and wires the
+        // dialog buttons to itself until another slot is clicked.
+        if(id ==0)
+        {
+            DialogDonHang.instance.HienDetail(iddh);
+            DialogDonHang.instance.iddhDachon = iddh;
+            DialogDonHang.instance.btnBan.onClick.AddListener(Ban);
+            DialogDonHang.instance.btnDel.onClick.AddListener(Xoa);
         }
     }
 
     /// <summary>
     /// Picks a new order for this slot from the indices unlocked at the current level, leaving out
-    /// those held by slots 1 onward.
+    /// those held by the slots on the board, this one included.
     /// </summary>
     public void loadDhMoi()
     {
@@ -88,9 +93,7 @@ public class DonHang : MonoBehaviour, IPointerClickHandler
         int[] mang = new int[PlayerPrefs.GetInt("sodonhang")];
         for (int j = 0; j < mang.Length; j++)
         {
-            // Starts at dh1, so slot 0's own index is never excluded and slot 0 may draw the order
-            // it already had.
-            mang[j] = PlayerPrefs.GetInt("dh" + (j + 1).ToString());
+            mang[j] = PlayerPrefs.GetInt("dh" + j.ToString());
         }
         ArrayList sosanh = new ArrayList();
         for (int k = 0; k < so; k++)
@@ -347,6 +350,7 @@ public class DonHang : MonoBehaviour, IPointerClickHandler
             if (PlayerPrefs.GetInt("coin") >= 5)
             {
                 Manager.instance.TangCoin(-5);
+                DialogDonHang.instance.checkTotal();
                 // Setting time to 0 lets the running coroutine end the countdown on its next tick,
                 // so the skip takes up to one second.
                 time = 0;
@@ -415,8 +419,13 @@ public class DonHang : MonoBehaviour, IPointerClickHandler
             checkXoa = false;
             transform.GetChild(0).gameObject.SetActive(true);
             transform.GetChild(1).gameObject.SetActive(false);
+            // Only the selected slot takes the shared panel back to its new order and ship face.
+            bool dangChon = DialogDonHang.instance.iddhDachon == iddh;
             loadDhMoi();
-            DialogDonHang.instance.HienDetail(iddh);
+            if (dangChon)
+            {
+                OnPointerClick(null);
+            }
             PlayerPrefs.DeleteKey("timedh" + id);
             PlayerPrefs.DeleteKey("timethoatdh" + id);
         }
