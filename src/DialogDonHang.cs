@@ -160,8 +160,8 @@ public class DialogDonHang : MonoBehaviour
             iconComplete.SetActive(true);
             
         }
-        // The boat check applies only from level 10 on.
-        if (PlayerPrefs.GetInt("level")>= 10)
+        // The boat check applies only from level 10 on, once the pier has started (BenTau.bat).
+        if (PlayerPrefs.GetInt("level")>= 10 && ControlTHuyen.instance != null)
         {
             ControlTHuyen.instance.checkSanPham();
         }

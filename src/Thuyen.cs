@@ -51,7 +51,7 @@ public class Thuyen : MonoBehaviour
                 // still describe the delivered order.
                 StartCoroutine(delayHieuUng());
             }
-            else Manager.instance.ThongBao("Không đủ sản phẩm!", "Not enoug item!", "Tidak cukup item!", transform.position);
+            else Manager.instance.ThongBao("Không đủ sản phẩm!", "Not enough item!", "Tidak cukup item!", transform.position);
         }
         else Manager.instance.ThongBao("Vui lòng chờ!", "Please wait!", "Tunggu sebentar!", transform.GetChild(0).position);
     }
