@@ -183,7 +183,7 @@ public class ShopDeco : MonoBehaviour
         }
         else
         {
-            Manager.instance.ThongBaoCanvas("Không đủ cấp độ!", "Not enough level!", "Not enough level!");
+            Manager.instance.ThongBaoCanvas("Không đủ cấp độ!", "Not enough level!", "Levelnya tidak cukup!");
         }
     }
 }
