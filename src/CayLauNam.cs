@@ -220,6 +220,7 @@ public class CayLauNam : MonoBehaviour
                     }
                     else
                     {
+                        DialogTrongCayLauNam.instance.Open(this.gameObject.name, idCay);
                         if (PlayerPrefs.GetString("timecaylaunam") == this.gameObject.name)
                         {
                             DialogTrongCayLauNam.instance.txtTime.text = (time / 60).ToString() + " : " + time % 60;
@@ -229,7 +230,6 @@ public class CayLauNam : MonoBehaviour
                             DialogTrongCayLauNam.instance.txtCoin.text = ((time / 60) + 2).ToString();
                             DialogTrongCayLauNam.instance.vang = ((time / 60) + 2);
                         }
-                        DialogTrongCayLauNam.instance.Open(this.gameObject.name, idCay);
                     }
                 }
             }
@@ -316,6 +316,11 @@ public class CayLauNam : MonoBehaviour
     /// </summary>
     public void thuhoach()
     {
+        // The harvest icon (child 2) also shows on a fertilised tree that is not ripe yet.
+        if (!checkThuHoach)
+        {
+            return;
+        }
         int slMua;
         if (PlayerPrefs.GetInt("dungphanbon" + this.gameObject.name) == 0)
         {
@@ -347,9 +352,6 @@ public class CayLauNam : MonoBehaviour
                 DialogMission.instance.checknvThuHoach(idcongtrinh, "spcayanqua", Manager.instance.cln.data[idCay].sanluong + PlayerPrefs.GetInt("level" + this.gameObject.name) - 1 + 2);
 
             }
-            // This mission check runs in both branches, on top of the one just above. It reports
-            // the harvest again without the fertilizer bonus.
-            DialogMission.instance.checknvThuHoach(idcongtrinh, "spcayanqua", Manager.instance.cln.data[idCay].sanluong + PlayerPrefs.GetInt("level" + this.gameObject.name) - 1);
 
             PlayerPrefs.SetInt("slsanphamnhamay26", PlayerPrefs.GetInt("slsanphamnhamay26") + Manager.instance.cln.data[idCay].slLaKho + PlayerPrefs.GetInt("level" + this.gameObject.name)- 1);
 
