@@ -265,8 +265,7 @@ public class LanguageControl : MonoBehaviour
                     gameObject.GetComponent<Text>().text = "Tunggu...";
                     break;
                 case "Reward":
-                    // This value is copied into the Indonesian table as written.
-                    gameObject.GetComponent<Text>().text = "Giải Thưởng";
+                    gameObject.GetComponent<Text>().text = "Hadiah";
                     break;
                 case "Collect":
                     gameObject.GetComponent<Text>().text = "Mengumpulkan";
