@@ -3,14 +3,6 @@ using Xunit;
 
 public class BuildTests
 {
-    static void FreeFarm(int level = 1)
-    {
-        Farm.New();
-        PlayerPrefs.DeleteKey("huongdan");
-        PlayerPrefs.SetInt("level", level);
-        Farm.Reload();
-    }
-
     static void Buy(string row, string button = "btnBuyUsd")
     {
         Farm.Do("call DialogShop.Open");
@@ -21,7 +13,7 @@ public class BuildTests
     [Fact]
     public void BuyPlaceBuildAndFinishAPlot()
     {
-        FreeFarm();
+        Farm.Free();
         Farm.Do("call DialogShop.Open");
         Farm.Do("click DialogShop/dialog/ShopBuild/ScrollView/Content/odat");
         Assert.Equal("Farm plot", Farm.Text("ShopBuild/txtName"));
@@ -47,7 +39,7 @@ public class BuildTests
     [Fact]
     public void SpeedUpCostsFiveCoinAndIsRefusedWithoutThem()
     {
-        FreeFarm();
+        Farm.Free();
         Buy("house");
         Farm.Do("click DialogDiChuyen/btnYes");
         PlayerPrefs.SetInt("coin", 4);
@@ -68,7 +60,7 @@ public class BuildTests
     [Fact]
     public void YesIsRefusedOverAnotherBuilding()
     {
-        FreeFarm();
+        Farm.Free();
         Buy("odat");
         Farm.Do("click DialogDiChuyen/btnYes");
         Buy("odat");
@@ -86,7 +78,7 @@ public class BuildTests
     [Fact]
     public void CancelChargesNothingAndPutsBackPlaceAndFacing()
     {
-        FreeFarm();
+        Farm.Free();
         Buy("odat");
         Farm.Do("click DialogDiChuyen/btnNo");
         Assert.Null(GameObject.Find("congtrinh00"));
@@ -115,7 +107,7 @@ public class BuildTests
     [Fact]
     public void DemolishingATextileMillRefundsUsdAndWorkers()
     {
-        FreeFarm(12);
+        Farm.Free(12);
         Buy("itembuild14");
         Farm.Do("drag congtrinh80 4 12");
         Farm.Do("click DialogDiChuyen/btnYes");
@@ -136,7 +128,7 @@ public class BuildTests
     [Fact]
     public void WorkerHouseGivesEightWorkersForFiveEnergy()
     {
-        FreeFarm();
+        Farm.Free();
         PlayerPrefs.SetInt("energy", 4);
         Buy("house", "btnBuyCoin");
         Assert.True(Farm.Shows("Not enough energy!"));
@@ -156,7 +148,7 @@ public class BuildTests
     [Fact]
     public void ShopRefusesWithoutLevelWorkersMoneyOrCoin()
     {
-        FreeFarm();
+        Farm.Free();
         Buy("itembuild14");
         Assert.True(Farm.Shows("Not enough level!"));
         PlayerPrefs.SetInt("level", 12);

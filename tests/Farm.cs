@@ -17,6 +17,14 @@ public static class Farm
         Random.InitState(1);
         Reload();
     }
+    /// <summary>A farm past the tutorial, at that level.</summary>
+    public static void Free(int level = 1)
+    {
+        New();
+        PlayerPrefs.DeleteKey("huongdan");
+        PlayerPrefs.SetInt("level", level);
+        Reload();
+    }
     /// <summary>Scene 1 again, with the PlayerPrefs as they are.</summary>
     public static void Reload()
     {

@@ -3,14 +3,6 @@ using Xunit;
 
 public class TreeTests
 {
-    static void FreeFarm()
-    {
-        Farm.New();
-        PlayerPrefs.DeleteKey("huongdan");
-        PlayerPrefs.SetInt("level", 5);
-        Farm.Reload();
-    }
-
     // Buys an apple orchard "caylaunam00" from the build shop and places it.
     static void BuyOrchard()
     {
@@ -23,7 +15,7 @@ public class TreeTests
     [Fact]
     public void BuildFinishGrowAndHarvestFruitAndLeaves()
     {
-        FreeFarm();
+        Farm.Free(5);
         BuyOrchard();
         Assert.Equal(850, Farm.Int("usd"));
         Assert.Equal(9, Farm.Int("congnhan"));
@@ -96,7 +88,7 @@ public class TreeTests
     [Fact]
     public void AnOrchardPlacedAndReloadedBeforeItsFinishingTapGrows()
     {
-        FreeFarm();
+        Farm.Free(5);
         BuyOrchard();
         Farm.Reload();
         Farm.Wait(2);

@@ -3,17 +3,10 @@ using Xunit;
 
 public class UpgradeTests
 {
-    static void FreeFarm()
-    {
-        Farm.New();
-        PlayerPrefs.DeleteKey("huongdan");
-        Farm.Reload();
-    }
-
     [Fact]
     public void BarnUpgradeTakesPriceAndWorkerAndAddsCapacity()
     {
-        FreeFarm();
+        Farm.Free();
         Farm.Do("tap NhaKho");
         Farm.Do("click DialogKho/dialogKho/dialogDepot/btnKho");
         Assert.Equal("Level 1", Farm.Text("DialogUpgrade/bg/txtLevel1"));
@@ -43,7 +36,7 @@ public class UpgradeTests
     [Fact]
     public void UpgradeIsRefusedAtLevelFiveBelowTheNeededLevelAndWithoutWorkerOrCoin()
     {
-        FreeFarm();
+        Farm.Free();
         PlayerPrefs.SetInt("levelNhaKho", 5);
         Farm.Do("tap NhaKho");
         Farm.Do("click DialogKho/dialogKho/dialogDepot/btnKho");
