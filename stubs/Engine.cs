@@ -418,8 +418,7 @@ namespace StandIn
             {
                 var b = c as MonoBehaviour;
                 if (b == null || b.destroyed || !b.enabled || !g.activeInHierarchy) continue;
-                var mi = FindMethod(b.GetType(), message, 0);
-                if (mi != null) { var r = Invoke(b, mi, null); if (r is IEnumerator) b.StartCoroutine((IEnumerator)r); }
+                Call(b, message);
             }
         }
         static GameObject Need(string name)

@@ -352,12 +352,11 @@ namespace StandIn
             }
             if (!t.IsValueType && !t.IsSerializable) return v;
             if (t.Assembly == typeof(Engine).Assembly && t.IsValueType) return v;
-            var o = t.IsValueType ? v : Activator.CreateInstance(t, true);
-            if (t.IsValueType) o = RuntimeHelpers_Copy(v);
+            var o = t.IsValueType ? MemberwiseCopy(v) : Activator.CreateInstance(t, true);
             foreach (var f in AllFields(t)) f.SetValue(o, CopyValue(f.GetValue(v), map));
             return o;
         }
-        static object RuntimeHelpers_Copy(object boxed) { return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(boxed, null); }
+        static object MemberwiseCopy(object boxed) { return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(boxed, null); }
 
         internal static Type FindType(string name)
         {
