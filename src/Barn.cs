@@ -220,7 +220,8 @@ public class Barn : MonoBehaviour
         }
         else
         {
-            DialogTimeXay.instance.Close();
+            if (PlayerPrefs.GetString("hientimexay") == this.gameObject.name)
+                DialogTimeXay.instance.Close();
             this.transform.GetChild(2).gameObject.SetActive(false);
             this.transform.GetChild(3).gameObject.SetActive(true);
             this.transform.GetChild(4).gameObject.SetActive(true);

@@ -93,11 +93,10 @@ public class CayLauNam : MonoBehaviour
         if (PlayerPrefs.HasKey("timevuon" + this.gameObject.name))
         {
             timegoc = Manager.instance.cln.data[idCay].time;
-            // Seconds since the start of the year (day-of-year × 86400 + h×3600 + m×60 + s). The
-            // same formula is saved each tick in cayLon, so elapsed offline time is the difference
-            // between the two. Across a year boundary the difference goes negative, and the
-            // remaining time then grows by that amount.
-            int timeDungGame = DateTime.Now.DayOfYear * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second;
+            // Seconds since 1 January 2000 (days × 86400 + h×3600 + m×60 + s). The same formula
+            // is saved each tick in cayLon, so elapsed offline time is the difference between the
+            // two, also across New Year.
+            int timeDungGame = (DateTime.Now - new DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second;
             int timethoat = PlayerPrefs.GetInt("timethoat" + this.gameObject.name);
 
             // Elapsed real seconds since the last saved tick. Example: saved 90000, now 90300, so
@@ -389,7 +388,7 @@ public class CayLauNam : MonoBehaviour
         time--;
 
         PlayerPrefs.SetInt("timevuon" + this.gameObject.name, time);
-        PlayerPrefs.SetInt("timethoat" + this.gameObject.name, DateTime.Now.DayOfYear * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second);
+        PlayerPrefs.SetInt("timethoat" + this.gameObject.name, (DateTime.Now - new DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second);
 
         if (PlayerPrefs.GetString("timecaylaunam") == this.gameObject.name)
         {
@@ -486,8 +485,8 @@ public class CayLauNam : MonoBehaviour
         }
 
         // A first confirmation counts as a purchase. It charges USD or coin depending on checkUsd,
-        // takes workers, and sets level 1 and unrotated. Later moves skip this because the "x" key
-        // exists.
+        // takes workers, and sets level 1 and, unless turned while placing, unrotated. Later moves
+        // skip this because the "x" key exists.
         if (!PlayerPrefs.HasKey("x" + gameObject.name))
         {
             PlayerPrefs.SetInt("slcaylaunam" + idcongtrinh, PlayerPrefs.GetInt("slcaylaunam" + idcongtrinh) + 1);
@@ -504,7 +503,10 @@ public class CayLauNam : MonoBehaviour
             }
             Manager.instance.tangCongNhan(-Manager.instance.cln.data[idcongtrinh].congnhan);
             DialogMission.instance.checknvXaydung(idcongtrinh, "cayanqua");
-            PlayerPrefs.SetInt("quay" + this.gameObject.name, 1);
+            if (!PlayerPrefs.HasKey("quay" + this.gameObject.name))
+            {
+                PlayerPrefs.SetInt("quay" + this.gameObject.name, 1);
+            }
             PlayerPrefs.SetInt("dungphanbon" + this.gameObject.name, 0);
             Manager.instance.IconFlyExp(5, this.transform.GetChild(1).position);
 
@@ -592,7 +594,7 @@ public class CayLauNam : MonoBehaviour
     }
     public void ButtonRotate()
     {
-        if (PlayerPrefs.GetInt("quay" + this.gameObject.name) == 1)
+        if (PlayerPrefs.GetInt("quay" + this.gameObject.name) != 2)
         {
             PlayerPrefs.SetInt("quay" + this.gameObject.name, 2);
         }

@@ -73,10 +73,10 @@ public class ChuongVatNuoi : MonoBehaviour {
                 transform.GetChild(7).gameObject.SetActive(false);
             }
             if (PlayerPrefs.GetString("trangthai" + gameObject.name) == "an") {
-                // Seconds since the start of the current year, built from day-of-year, hour,
-                // minute and second. Day 2 at 01:00:05 gives 2*86400 + 3600 + 5 = 176405. The
-                // value is compared with the stamp ChoAn saves each tick.
-                double x = System.DateTime.Now.DayOfYear * 24 * 60 * 60 + System.DateTime.Now.Hour * 60 * 60 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second;
+                // Seconds since 1 January 2000, built from whole days, hour, minute and second.
+                // Day 2 at 01:00:05 gives 2*86400 + 3600 + 5 = 176405. The value is compared with
+                // the stamp ChoAn saves each tick.
+                double x = (System.DateTime.Now - new System.DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + System.DateTime.Now.Hour * 60 * 60 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second;
                 int z = (int)x;
                 // Seconds spent away since ChoAn last saved. If that covers the saved remaining
                 // feed time, the pen goes straight to harvest. Otherwise the countdown resumes
@@ -90,6 +90,7 @@ public class ChuongVatNuoi : MonoBehaviour {
                     transform.GetChild(6).gameObject.SetActive(true);
                     PlayerPrefs.SetString("trangthai" + gameObject.name, "thuhoach");
                 } else {
+                    timegoc = Manager.instance.vn.data[idchuong].time;
                     timean = PlayerPrefs.GetInt("timevatnuoi" + gameObject.name) - y;
                     for (int i = 0; i < transform.GetChild(5).childCount; i++) {
                         transform.GetChild(5).GetChild(i).GetComponent<Spine.Unity.SkeletonAnimation>().AnimationName = "an";
@@ -325,7 +326,7 @@ public class ChuongVatNuoi : MonoBehaviour {
         // Remaining time and a timestamp are saved every second. This lets Start work out offline
         // progress after the game is closed.
         PlayerPrefs.SetInt("timevatnuoi" + this.gameObject.name, timean);
-        double x = System.DateTime.Now.DayOfYear * 24 * 60 * 60 + System.DateTime.Now.Hour * 60 * 60 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second;
+        double x = (System.DateTime.Now - new System.DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + System.DateTime.Now.Hour * 60 * 60 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second;
         int y = (int)x;
         PlayerPrefs.SetInt("timevatnuoithoat" + this.gameObject.name, y);
 
@@ -453,7 +454,9 @@ public class ChuongVatNuoi : MonoBehaviour {
             }
             Manager.instance.tangCongNhan(-Manager.instance.vn.data[idchuong].congnhan);
             DialogMission.instance.checknvXaydung(idchuong, "vatnuoi");
-            PlayerPrefs.SetInt("quay" + this.gameObject.name,1);
+            if (!PlayerPrefs.HasKey("quay" + this.gameObject.name)) {
+                PlayerPrefs.SetInt("quay" + this.gameObject.name,1);
+            }
             Manager.instance.IconFlyExp(5, transform.GetChild(1).position);
             if (checkXayDung) {
                 xayDung();
@@ -557,10 +560,10 @@ public class ChuongVatNuoi : MonoBehaviour {
 
     /// <summary>
     /// Facing toggles between 1 and 2 and is shown as a mirrored X scale. A missing value counts as
-    /// not 1, so the first rotate stores 1.
+    /// 1, so the first rotate stores 2.
     /// </summary>
     public void ButtonRotate() {
-        if(PlayerPrefs.GetInt("quay" + gameObject.name) == 1) {
+        if(PlayerPrefs.GetInt("quay" + gameObject.name) != 2) {
             PlayerPrefs.SetInt("quay" + gameObject.name, 2);
         } else {
             PlayerPrefs.SetInt("quay" + gameObject.name, 1);
@@ -683,7 +686,8 @@ public class ChuongVatNuoi : MonoBehaviour {
         if (timeXayDung > 0) {
             StartCoroutine(xay());
         } else {
-            DialogTimeXay.instance.Close();
+            if (PlayerPrefs.GetString("hientimexay") == this.gameObject.name)
+                DialogTimeXay.instance.Close();
             transform.GetChild(2).gameObject.SetActive(false);
             transform.GetChild(3).gameObject.SetActive(true);
             transform.GetChild(4).gameObject.SetActive(true);

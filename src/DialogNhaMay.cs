@@ -210,9 +210,9 @@ public class DialogNhaMay : MonoBehaviour
         {
             Manager.instance.SinhBanTayCanvas(GameObject.Find("btnSanXuatVatPham").transform);
         }
-        idtrongNM = j;
         if (Manager.instance.ct.data[idNhaMay].vp[j].capmo <= PlayerPrefs.GetInt("level"))
         {
+            idtrongNM = j;
             transform.GetChild(3).gameObject.SetActive(false);
             txtName.transform.localScale = Vector3.one;
             check = true;

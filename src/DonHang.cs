@@ -32,9 +32,9 @@ public class DonHang : MonoBehaviour, IPointerClickHandler
         // away is taken off the countdown.
         if (PlayerPrefs.HasKey("timedh" + id))
         {
-            // Seconds since the start of the year from the local clock. Crossing New Year makes
-            // the elapsed time negative, so the countdown runs long.
-            int timehientai = System.DateTime.Now.DayOfYear * 24*60*60 + System.DateTime.Now.Hour * 60 * 60 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second;
+            // Seconds since 1 January 2000 from the local clock, so New Year does not break the
+            // elapsed time.
+            int timehientai = (System.DateTime.Now - new System.DateTime(2000, 1, 1)).Days * 24*60*60 + System.DateTime.Now.Hour * 60 * 60 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second;
             if (timehientai - PlayerPrefs.GetInt("timethoatdh" + id) >= PlayerPrefs.GetInt("timedh" + id))
             {
                 checkXoa = false;
@@ -345,7 +345,8 @@ public class DonHang : MonoBehaviour, IPointerClickHandler
                 Manager.instance.ThongBaoCanvas("Đơn hàng chưa hoàn thành!", "The order has not completed yet!", "Pesanan belum selesai!");
             }
         }
-        else
+        // A skip already paid waits for the next tick with time at 0.
+        else if (time > 0)
         {
             if (PlayerPrefs.GetInt("coin") >= 5)
             {
@@ -392,7 +393,7 @@ public class DonHang : MonoBehaviour, IPointerClickHandler
         yield return new WaitForSeconds(1f);
         time--;
         PlayerPrefs.SetInt("timedh" + id, time);
-        PlayerPrefs.SetInt("timethoatdh" + id, (System.DateTime.Now.DayOfYear * 24 * 60 * 60) + (System.DateTime.Now.Hour * 60 * 60) +
+        PlayerPrefs.SetInt("timethoatdh" + id, ((System.DateTime.Now - new System.DateTime(2000, 1, 1)).Days * 24 * 60 * 60) + (System.DateTime.Now.Hour * 60 * 60) +
                                         (System.DateTime.Now.Minute * 60) + (System.DateTime.Now.Second));
         if (Application.systemLanguage == SystemLanguage.Vietnamese)
         {

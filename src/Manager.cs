@@ -825,7 +825,7 @@ public class Manager : MonoBehaviour
     private GameObject nhanvat;
     /// <summary>
     /// The visitor walks one cell at a time. checkvitri asks for a new random neighbour, and the
-    /// move happens only if that cell is free, otherwise it retries next frame. checkmove glides
+    /// move happens only if that cell is on the grid and free, otherwise it retries next frame. checkmove glides
     /// the visitor to the cell centre.
     /// </summary>
     void Update()
@@ -836,7 +836,7 @@ public class Manager : MonoBehaviour
             switch (dem)
             {
                 case 0:
-                    if (myArray[x + 1, y] == 0)
+                    if (x + 1 < sizeX && myArray[x + 1, y] == 0)
                     {
                         x = x + 1;
                         checkvitri = false;
@@ -850,7 +850,7 @@ public class Manager : MonoBehaviour
                     };
                     break;
                 case 1:
-                    if (myArray[x - 1, y] == 0)
+                    if (x > 0 && myArray[x - 1, y] == 0)
                     {
                         x = x - 1;
                         checkvitri = false;
@@ -861,7 +861,7 @@ public class Manager : MonoBehaviour
                     };
                     break;
                 case 2:
-                    if (myArray[x, y + 1] == 0)
+                    if (y + 1 < sizeZ && myArray[x, y + 1] == 0)
                     {
                         y = y + 1;
                         checkvitri = false;
@@ -872,7 +872,7 @@ public class Manager : MonoBehaviour
                     }
                     break;
                 case 3:
-                    if (myArray[x, y - 1] == 0)
+                    if (y > 0 && myArray[x, y - 1] == 0)
                     {
                         y = y - 1;
                         checkvitri = false;

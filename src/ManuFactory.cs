@@ -210,7 +210,10 @@ public class ManuFactory : MonoBehaviour {
             }
             Manager.instance.tangCongNhan(-Manager.instance.ct.data[idcongtrinh].congnhan);
             DialogMission.instance.checknvXaydung(idcongtrinh, "congtrinh");
-            PlayerPrefs.SetInt("quay" + gameObject.name, 1);
+            if (!PlayerPrefs.HasKey("quay" + gameObject.name))
+            {
+                PlayerPrefs.SetInt("quay" + gameObject.name, 1);
+            }
             Manager.instance.IconFlyExp(5, transform.GetChild(1).position);
             if (checkXayDung)
             {
@@ -284,8 +287,8 @@ public class ManuFactory : MonoBehaviour {
     public void ButtonRotate()
     {
         // Toggles the saved state between 1 and 2. Any other value, including a missing key,
-        // becomes 1.
-        if (PlayerPrefs.GetInt("quay" + gameObject.name) == 1)
+        // counts as 1 (unmirrored) and becomes 2.
+        if (PlayerPrefs.GetInt("quay" + gameObject.name) != 2)
         {
             PlayerPrefs.SetInt("quay" + gameObject.name, 2);
         }
@@ -435,7 +438,8 @@ public class ManuFactory : MonoBehaviour {
         }
         else
         {
-            DialogTimeXay.instance.Close();
+            if (PlayerPrefs.GetString("hientimexay") == name)
+                DialogTimeXay.instance.Close();
             this.transform.GetChild(2).gameObject.SetActive(false);
             this.transform.GetChild(3).gameObject.SetActive(true);
             this.transform.GetChild(4).gameObject.SetActive(true);

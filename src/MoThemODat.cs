@@ -81,9 +81,8 @@ public class MoThemODat : MonoBehaviour
         }
         else if(PlayerPrefs.HasKey("time"+gameObject.name))
         {
-            // Seconds since the start of the year, measured against the save made on the last
-            // tick. The count resets when the year rolls over, so x can come out negative then.
-            int x = DateTime.Now.DayOfYear * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second - PlayerPrefs.GetInt("timethoat" + gameObject.name);
+            // Seconds since 1 January 2000, measured against the save made on the last tick.
+            int x = (DateTime.Now - new DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second - PlayerPrefs.GetInt("timethoat" + gameObject.name);
             // Elapsed time covers what was left, so the plot completes as if the countdown had run
             // while the game was closed.
             if(x >= PlayerPrefs.GetInt("time"+gameObject.name))
@@ -255,7 +254,7 @@ public class MoThemODat : MonoBehaviour
     {
         yield return new WaitForSeconds(1);
         PlayerPrefs.SetInt("time"+gameObject.name, time);
-        PlayerPrefs.SetInt("timethoat"+gameObject.name, DateTime.Now.DayOfYear * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second);
+        PlayerPrefs.SetInt("timethoat"+gameObject.name, (DateTime.Now - new DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second);
         time--;
         // The open dialog is refreshed only when it is showing this plot.
         if (PlayerPrefs.GetString("hientimexay") == gameObject.name)

@@ -65,10 +65,9 @@ public class NhaMay : MonoBehaviour
 
     public void LuuGame()
     {
-        // Elapsed seconds since the last tick saved by sx(), built from day-of-year plus time of
-        // day. It ignores the year, so a save made in late December and read in January gives a
-        // negative value, which falls into the "still running" branch.
-        int time = System.DateTime.Now.DayOfYear * 24 * 60 * 60 + System.DateTime.Now.Hour * 60 * 60 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second - PlayerPrefs.GetInt("timethoat" + gameObject.name);
+        // Elapsed seconds since the last tick saved by sx(), built from the days since 1 January
+        // 2000 plus time of day, so a save made in late December still counts in January.
+        int time = (System.DateTime.Now - new System.DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + System.DateTime.Now.Hour * 60 * 60 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second - PlayerPrefs.GetInt("timethoat" + gameObject.name);
         int a = PlayerPrefs.GetInt("time1" + gameObject.name);
         int b = PlayerPrefs.GetInt("dangsanxuat" + gameObject.name); // đang sản xuất
         // c is the total remaining queue time. Slot 1 contributes its saved countdown time1, and
@@ -525,9 +524,11 @@ public class NhaMay : MonoBehaviour
             // mission
             DialogMission.instance.checknvXaydung(idcongtrinh, "congtrinh");
 
-            // New buildings always start unrotated ("quay"=1), even if they were rotated during
-            // placement.
-            PlayerPrefs.SetInt("quay" + gameObject.name, 1);
+            // New buildings start unrotated ("quay"=1) unless they were rotated during placement.
+            if (!PlayerPrefs.HasKey("quay" + gameObject.name))
+            {
+                PlayerPrefs.SetInt("quay" + gameObject.name, 1);
+            }
             // bay exp
             Manager.instance.IconFlyExp(5, transform.GetChild(1).position);
 
@@ -667,7 +668,7 @@ public class NhaMay : MonoBehaviour
     public void ButtonRotate()
     {
         // quay bên trái
-        if (PlayerPrefs.GetInt("quay" + gameObject.name) == 1)
+        if (PlayerPrefs.GetInt("quay" + gameObject.name) != 2)
         {
             PlayerPrefs.SetInt("quay" + gameObject.name, 2);
         }
@@ -840,7 +841,8 @@ public class NhaMay : MonoBehaviour
         }
         else
         {
-            DialogTimeXay.instance.Close();
+            if (PlayerPrefs.GetString("hientimexay") == gameObject.name)
+                DialogTimeXay.instance.Close();
             transform.GetChild(2).gameObject.SetActive(false);
 
             transform.GetChild(3).gameObject.SetActive(true);
@@ -902,7 +904,7 @@ public class NhaMay : MonoBehaviour
         PlayerPrefs.SetInt("time1" + gameObject.name, PlayerPrefs.GetInt("time1" + gameObject.name) - 1);
         time = PlayerPrefs.GetInt("time1" + gameObject.name);
 
-        PlayerPrefs.SetInt("timethoat" + gameObject.name, System.DateTime.Now.DayOfYear * 24 * 60 * 60 + System.DateTime.Now.Hour * 60 * 60 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second);
+        PlayerPrefs.SetInt("timethoat" + gameObject.name, (System.DateTime.Now - new System.DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + System.DateTime.Now.Hour * 60 * 60 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second);
 
         if (PlayerPrefs.GetString("chon") == gameObject.name)
         {

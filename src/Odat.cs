@@ -89,11 +89,10 @@ public class Odat : MonoBehaviour
             transform.GetChild(6).gameObject.SetActive(false);
             idCay = PlayerPrefs.GetInt("idodat" + gameObject.name);
             timegoc = Manager.instance.ns.data[idCay].time;
-            // Seconds since the start of the year minus the time saved at the last tick; this
-            // gives elapsed seconds only within one year, since DayOfYear restarts at the turn of
-            // the year. Example: saved at day 10 12:00:00 (907200), now day 10 12:05:00 (907500)
+            // Seconds since 1 January 2000 minus the time saved at the last tick, also across
+            // New Year. Example: saved at day 10 12:00:00 (907200), now day 10 12:05:00 (907500)
             // gives 300.
-            int timehientai = DateTime.Now.DayOfYear * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second - PlayerPrefs.GetInt("timethoat" + gameObject.name);
+            int timehientai = (DateTime.Now - new DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second - PlayerPrefs.GetInt("timethoat" + gameObject.name);
             // "timeodat" holds the seconds left at the last tick, so elapsed time at or past it
             // means the crop ripened while the game was closed.
             if (timehientai >= PlayerPrefs.GetInt("timeodat" + gameObject.name))
@@ -519,7 +518,10 @@ public class Odat : MonoBehaviour
             }
             Manager.instance.tangCongNhan(-Manager.instance.ct.data[idcongtrinh].congnhan);
             DialogMission.instance.checknvXaydung(idcongtrinh, "congtrinh");
-            PlayerPrefs.SetInt("quay" + gameObject.name, 1);
+            if (!PlayerPrefs.HasKey("quay" + gameObject.name))
+            {
+                PlayerPrefs.SetInt("quay" + gameObject.name, 1);
+            }
             Manager.instance.IconFlyExp(5, transform.GetChild(1).position);
             if (checkXayDung)
             {
@@ -636,7 +638,7 @@ public class Odat : MonoBehaviour
 
     public void ButtonRotate()
     {
-        if (PlayerPrefs.GetInt("quay" + gameObject.name) == 1)
+        if (PlayerPrefs.GetInt("quay" + gameObject.name) != 2)
         {
             PlayerPrefs.SetInt("quay" + gameObject.name, 2);
         }
@@ -682,7 +684,7 @@ public class Odat : MonoBehaviour
         // Progress is saved every tick so LuuGame can rebuild it after the game is closed.
         PlayerPrefs.SetInt("idodat" + gameObject.name, idCay);
         PlayerPrefs.SetInt("timeodat" + gameObject.name, time);
-        PlayerPrefs.SetInt("timethoat" + gameObject.name, DateTime.Now.DayOfYear * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second);
+        PlayerPrefs.SetInt("timethoat" + gameObject.name, (DateTime.Now - new DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second);
         if (time > timegoc)
         {
             for (int i = 0; i < transform.GetChild(1).childCount; i++)
@@ -842,7 +844,8 @@ public class Odat : MonoBehaviour
         }
         else
         {
-            DialogTimeXay.instance.Close();
+            if (PlayerPrefs.GetString("hientimexay") == gameObject.name)
+                DialogTimeXay.instance.Close();
             transform.GetChild(2).gameObject.SetActive(false);
             transform.GetChild(3).gameObject.SetActive(true);
             transform.GetChild(4).gameObject.SetActive(true);

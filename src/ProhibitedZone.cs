@@ -88,8 +88,7 @@ public class ProhibitedZone : MonoBehaviour
     }
 
     /// <summary>
-    /// Inverse of the projection, returning whole node indices; the result depends on integer
-    /// division by cellSize, so cellSize must not be zero.
+    /// Inverse of the projection, returning whole node indices; cellSize must not be zero.
     /// </summary>
     public Vector2 FindNodeInMaps(Vector3 target)
     {
@@ -97,10 +96,9 @@ public class ProhibitedZone : MonoBehaviour
 
         float a = targetLocalPos.x * 100;
         int nodeZ = Mathf.RoundToInt((targetLocalPos.y * 100 - a * W_H_RATE) / (2 * W_H_RATE));
-        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(a + nodeZ) /cellSize);
-        // nodeZ is an int here, so the division truncates toward zero before FloorToInt, and
-        // negative positions round toward zero.
-        nodeZ = Mathf.FloorToInt(nodeZ / cellSize);
+        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(a + nodeZ) / (float)cellSize);
+        // The divisions are in float, so negative positions floor to the negative node.
+        nodeZ = Mathf.FloorToInt(nodeZ / (float)cellSize);
        
         return new Vector2(nodeX,nodeZ);
     }

@@ -225,7 +225,9 @@ public class SmallHouse : MonoBehaviour {
             DialogMission.instance.checknvXaydung(idcongtrinh, "congtrinh");
             Manager.instance.tangCongNhan(8);
             Manager.instance.tangEnergy(-5);
-            PlayerPrefs.SetInt("quay" + gameObject.name, 1);
+            if(!PlayerPrefs.HasKey("quay" + gameObject.name)) {
+                PlayerPrefs.SetInt("quay" + gameObject.name, 1);
+            }
             if(checkXayDung) {
                 xayDung();
             }
@@ -307,7 +309,7 @@ public class SmallHouse : MonoBehaviour {
     }
 
     public void ButtonRotate() {
-        if(PlayerPrefs.GetInt("quay" + gameObject.name) == 1) {
+        if(PlayerPrefs.GetInt("quay" + gameObject.name) != 2) {
             PlayerPrefs.SetInt("quay" + gameObject.name, 2);
         }
         else {
@@ -424,7 +426,8 @@ public class SmallHouse : MonoBehaviour {
             StartCoroutine(xay());
         }
         else {
-            DialogTimeXay.instance.Close();
+            if (PlayerPrefs.GetString("hientimexay") == gameObject.name)
+                DialogTimeXay.instance.Close();
             transform.GetChild(2).gameObject.SetActive(false);
             transform.GetChild(3).gameObject.SetActive(true);
             transform.GetChild(4).gameObject.SetActive(true);

@@ -263,8 +263,11 @@ public class VatTrangTri : MonoBehaviour
        
             DialogMission.instance.checknvXaydung(idtrangtri, "trangtri");
             Manager.instance.IconFlyExp(Manager.instance.tt.data[idtrangtri].exp, transform.GetChild(1).position);
-            // Resets facing to 1 on purchase, discarding any rotation chosen while placing.
-            PlayerPrefs.SetInt("quay" + gameObject.name, 1);
+            // Sets facing 1 on purchase unless a rotation was chosen while placing.
+            if (!PlayerPrefs.HasKey("quay" + gameObject.name))
+            {
+                PlayerPrefs.SetInt("quay" + gameObject.name, 1);
+            }
             if (checkXayDung)
             {
                 xayDung();
@@ -346,7 +349,7 @@ public class VatTrangTri : MonoBehaviour
     public void ButtonRotate()
     {
         // Toggles the saved facing between 1 and 2 and mirrors the sprite to match.
-        if (PlayerPrefs.GetInt("quay" + gameObject.name) == 1)
+        if (PlayerPrefs.GetInt("quay" + gameObject.name) != 2)
         {
             PlayerPrefs.SetInt("quay" + gameObject.name, 2);
         }
@@ -506,7 +509,8 @@ public class VatTrangTri : MonoBehaviour
         }
         else
         {
-            DialogTimeXay.instance.Close();
+            if (PlayerPrefs.GetString("hientimexay") == gameObject.name)
+                DialogTimeXay.instance.Close();
             transform.GetChild(2).gameObject.SetActive(false);
             transform.GetChild(3).gameObject.SetActive(true);
             transform.GetChild(4).gameObject.SetActive(true);

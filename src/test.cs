@@ -32,7 +32,7 @@ public class test : MonoBehaviour
         List<int> pointIndex = new List<int>();
 
         // Lines in this first loop run along the second axis from node (z, 0) to (z, sizeZ).
-        for (int z = 0; z <= sizeZ; z++)
+        for (int z = 0; z <= sizeX; z++)
         {
             // Convert cell position to isometric space
             Vector3 startPos = NodeToLocalPos(z, 0);
@@ -43,12 +43,12 @@ public class test : MonoBehaviour
             points.Add(endPos);
 
             // Then the index of the points forming the lines
-            pointIndex.Add(4 * z);
-            pointIndex.Add(4 * z + 1);
+            pointIndex.Add(2 * z);
+            pointIndex.Add(2 * z + 1);
         }
 
 
-        for (int x = 0; x <= sizeX; x++)
+        for (int x = 0; x <= sizeZ; x++)
         {
             // Convert cell position to isometric space
             Vector2 startPos = NodeToLocalPos(0, x);
@@ -57,8 +57,8 @@ public class test : MonoBehaviour
             points.Add(startPos);
             points.Add(endPos);
 
-            pointIndex.Add(4 * x + 2);
-            pointIndex.Add(4 * x + 3);
+            pointIndex.Add(2 * (sizeX + 1) + 2 * x);
+            pointIndex.Add(2 * (sizeX + 1) + 2 * x + 1);
         }
 
         // Convert our List to an array that mesh understand

@@ -166,4 +166,27 @@ public class BuildTests
         Assert.Equal(1, Farm.Int("move"));
         Farm.NoErrors();
     }
+
+    [Fact]
+    public void TurnedBeforeItsFirstYesABuildingKeepsThatFacingAfterAReload()
+    {
+        Farm.Free(12);
+        string[] rows = { "odat", "house", "\"Nha an vat nuoi\"", "itembuild14", "ChuongGa", "itembuild15" };
+        string[] names = { "congtrinh00", "congtrinh10", "congtrinh20", "congtrinh80", "chuong00", "caylaunam00" };
+        string[] at = { "-6 12", "-4 10", "-4 12", "-2 10", "0 8", "-2 12" };
+        for (int i = 0; i < rows.Length; i++)
+        {
+            Buy(rows[i]);
+            Farm.Do("drag " + names[i] + " " + at[i]);
+            Farm.Do("click DialogDiChuyen/btnRotate");
+            Farm.Do("click DialogDiChuyen/btnYes");
+        }
+        Farm.Reload();
+        foreach (string n in names)
+        {
+            Assert.Equal(2, Farm.Int("quay" + n));
+            Assert.True(GameObject.Find(n).transform.localScale.x < 0, n);
+        }
+        Farm.NoErrors();
+    }
 }

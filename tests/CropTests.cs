@@ -148,4 +148,19 @@ public class CropTests
         Assert.Equal(11, Farm.Int("slnongsan0"));
         Farm.NoErrors();
     }
+
+    [Fact]
+    public void ACropSavedBeforeNewYearIsRipeAfterIt()
+    {
+        PlotFarm();
+        PlayerPrefs.SetInt("idodatcongtrinh00", 0);
+        PlayerPrefs.SetInt("timeodatcongtrinh00", 5);
+        PlayerPrefs.SetInt("timethoatcongtrinh00", Farm.LastYear());
+        Farm.Reload();
+        Farm.Do("tap congtrinh00");
+        Farm.Wait(2);
+        Assert.Equal(5 + 3, Farm.Int("slnongsan0"));
+        Assert.False(PlayerPrefs.HasKey("timeodatcongtrinh00"));
+        Farm.NoErrors();
+    }
 }

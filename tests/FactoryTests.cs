@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -18,13 +17,6 @@ public class FactoryTests
             PlayerPrefs.SetInt("levelcongtrinh2" + i, 1);
             PlayerPrefs.SetInt("slosanxuatcongtrinh2" + i, 1);
         }
-    }
-
-    /// <summary>The clock NhaMay stamps "timethoat" with, seconds ago.</summary>
-    static int SecondsAgo(int s)
-    {
-        DateTime d = DateTime.Now;
-        return d.DayOfYear * 24 * 60 * 60 + d.Hour * 60 * 60 + d.Minute * 60 + d.Second - s;
     }
 
     [Fact]
@@ -117,13 +109,13 @@ public class FactoryTests
         // congtrinh20: one job, 50 s left, 20 s away.
         PlayerPrefs.SetInt("dangsanxuatcongtrinh20", 1);
         PlayerPrefs.SetInt("time1congtrinh20", 50);
-        PlayerPrefs.SetInt("timethoatcongtrinh20", SecondsAgo(20));
+        PlayerPrefs.SetInt("timethoatcongtrinh20", Farm.SecondsAgo(20));
         // congtrinh21: jobs of 10 s and 50 s, 30 s away: the second has 30 s left.
         PlayerPrefs.SetInt("dangsanxuatcongtrinh21", 2);
         PlayerPrefs.SetInt("time1congtrinh21", 10);
         PlayerPrefs.SetInt("idtrongnhamay2congtrinh21", 1);
         PlayerPrefs.SetInt("time2congtrinh21", 50);
-        PlayerPrefs.SetInt("timethoatcongtrinh21", SecondsAgo(30));
+        PlayerPrefs.SetInt("timethoatcongtrinh21", Farm.SecondsAgo(30));
         // congtrinh22: two cow feeds waiting, a chicken feed job of 20 s, 100 s away.
         PlayerPrefs.SetInt("hoanthanhcongtrinh22", 2);
         for (int i = 1; i <= 2; i++)
@@ -133,7 +125,7 @@ public class FactoryTests
         }
         PlayerPrefs.SetInt("dangsanxuatcongtrinh22", 1);
         PlayerPrefs.SetInt("time1congtrinh22", 20);
-        PlayerPrefs.SetInt("timethoatcongtrinh22", SecondsAgo(100));
+        PlayerPrefs.SetInt("timethoatcongtrinh22", Farm.SecondsAgo(100));
         Farm.Reload();
         Farm.Wait(1);
         Assert.InRange(Farm.Int("time1congtrinh20"), 28, 29);
@@ -146,6 +138,24 @@ public class FactoryTests
         Assert.Equal(0, Farm.Int("hoanthanhcongtrinh22"));
         Assert.Equal(5, Farm.Int("slsanphamnhamay12"));
         Assert.Equal(10, Farm.Int("slsanphamnhamay13"));
+        Farm.NoErrors();
+    }
+
+    [Fact]
+    public void ALockedProductTappedAfterAnOpenOneIsNotProduced()
+    {
+        FarmWithFeedMills(1);
+        PlayerPrefs.SetInt("slnongsan1", 2);
+        PlayerPrefs.SetInt("slnongsan2", 1);
+        Farm.Reload();
+        Farm.Do("tap congtrinh20");
+        Farm.Do("click listVatPham/vatpham2");
+        Farm.Do("click listVatPham/vatpham3");
+        Assert.True(Farm.Shows("Not enough level!"));
+        Farm.Do("click bg/btnSanXuatVatPham");
+        Assert.Equal(1, Farm.Int("idtrongnhamay1congtrinh20"));
+        Assert.Equal(0, Farm.Int("slnongsan1"));
+        Assert.Equal(0, Farm.Int("slnongsan3"));
         Farm.NoErrors();
     }
 }

@@ -33,6 +33,11 @@ public static class Farm
         Engine.LoadScene(1);
         Engine.Step();
     }
+    /// <summary>The clock the scripts stamp their "timethoat" keys with, at that moment.</summary>
+    public static int Clock(System.DateTime d) { return (d - new System.DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + d.Hour * 60 * 60 + d.Minute * 60 + d.Second; }
+    public static int SecondsAgo(int s) { return Clock(System.DateTime.Now.AddSeconds(-s)); }
+    /// <summary>Ten seconds before this year's New Year.</summary>
+    public static int LastYear() { return Clock(new System.DateTime(System.DateTime.Now.Year, 1, 1).AddSeconds(-10)); }
     public static void Do(string command) { Engine.Execute(command); }
     public static void Wait(float seconds) { Engine.Run(seconds); }
     public static int Int(string key) { return PlayerPrefs.GetInt(key); }

@@ -133,4 +133,15 @@ public class LandTests
         Assert.Equal("hangrao_nangcap1", fence.GetChild(0).GetComponent<SpriteRenderer>().sprite.name);
         Farm.NoErrors();
     }
+
+    [Fact]
+    public void ACountdownSavedBeforeNewYearHasOpenedAfterIt()
+    {
+        FreeFarm();
+        PlayerPrefs.SetInt("timeOCayRung (13)", 30);
+        PlayerPrefs.SetInt("timethoatOCayRung (13)", Farm.LastYear());
+        Farm.Reload();
+        Assert.Equal(1, Farm.Int("damoodatOCayRung (13)"));
+        Farm.NoErrors();
+    }
 }

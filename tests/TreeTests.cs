@@ -130,4 +130,16 @@ public class TreeTests
         Assert.Equal(297, Farm.Int("timevuoncaylaunam00"));
         Farm.NoErrors();
     }
+
+    [Fact]
+    public void FruitSavedBeforeNewYearIsRipeAfterIt()
+    {
+        SavedOrchard();
+        PlayerPrefs.SetInt("timevuoncaylaunam00", 5);
+        PlayerPrefs.SetInt("timethoatcaylaunam00", Farm.LastYear());
+        Farm.Reload();
+        Farm.Do("tap caylaunam00");
+        Assert.Equal(4, Farm.Int("slqua0"));
+        Farm.NoErrors();
+    }
 }

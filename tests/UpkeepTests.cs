@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -66,6 +67,38 @@ public class UpkeepTests
         Farm.Do("call Manager.TatLuoi");
         Farm.Wait(7.1f);
         Assert.NotNull(GameObject.Find("NhanVat(Clone)"));
+        Farm.NoErrors();
+    }
+
+    [Fact]
+    public void AVisitorOnTheEdgeOfTheGridStaysOnIt()
+    {
+        Farm.Free();
+        var m = Manager.instance;
+        for (int x = 0; x < 64; x++)
+            for (int y = 0; y < 64; y++)
+                m.myArray[x, y] = x == 0 || y == 0 ? 0 : 1;
+        Farm.Wait(30);
+        Farm.NoErrors();
+    }
+
+    [Fact]
+    public void ANonSquareGridMeshDrawsEachLineOnce()
+    {
+        Farm.New();
+        Farm.Do("call Manager.BatLuoi");
+        var grid = GameObject.Find("Luoi").GetComponent<test>();
+        typeof(test).GetField("sizeX", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(grid, 3);
+        typeof(test).GetField("sizeZ", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(grid, 2);
+        var mesh = Object.Instantiate(grid.gameObject).GetComponent<MeshFilter>().mesh;
+        var expected = new List<string>();
+        for (int x = 0; x <= 3; x++) expected.Add(grid.NodeToLocalPos(x, 0) + "-" + grid.NodeToLocalPos(x, 2));
+        for (int z = 0; z <= 2; z++) expected.Add(grid.NodeToLocalPos(0, z) + "-" + grid.NodeToLocalPos(3, z));
+        int[] index = mesh.GetIndices(0);
+        var lines = new List<string>();
+        for (int i = 0; i + 1 < index.Length; i += 2)
+            lines.Add((Vector2)mesh.vertices[index[i]] + "-" + (Vector2)mesh.vertices[index[i + 1]]);
+        Assert.Equal(expected.OrderBy(l => l), lines.OrderBy(l => l));
         Farm.NoErrors();
     }
 }
