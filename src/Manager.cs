@@ -825,8 +825,8 @@ public class Manager : MonoBehaviour
     private GameObject nhanvat;
     /// <summary>
     /// The visitor walks one cell at a time. checkvitri asks for a new random neighbour, and the
-    /// move happens only if that cell is on the grid and free, otherwise it retries next frame. checkmove glides
-    /// the visitor to the cell centre.
+    /// move happens only if that cell is on the grid and free, otherwise it retries next frame.
+    /// checkmove glides the visitor to the cell centre.
     /// </summary>
     void Update()
     {
