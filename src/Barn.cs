@@ -258,7 +258,7 @@ public class Barn : MonoBehaviour
 
         DialogMove.instance.Open();
         DialogMove.instance.posOld = this.transform.position;
-        quayCu = PlayerPrefs.GetInt("quay" + this.gameObject.name);
+        quayCu = PlayerPrefs.GetInt("quay" + this.gameObject.name, 1);
         DialogMove.instance.btnYes.onClick.AddListener(ButtonYes);
         DialogMove.instance.btnNo.onClick.AddListener(ButtonNo);
         DialogMove.instance.btnDelete.interactable = false;

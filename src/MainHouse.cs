@@ -157,7 +157,7 @@ public class MainHouse : MonoBehaviour
         PlayerPrefs.SetInt("move",2);
         DialogMove.instance.Open();
         DialogMove.instance.posOld = transform.position;
-        quayCu = PlayerPrefs.GetInt("quay" + gameObject.name);
+        quayCu = PlayerPrefs.GetInt("quay" + gameObject.name, 1);
         // AddListener adds one more handler on every call. The dialog buttons therefore gather a
         // handler each time a move begins.
         DialogMove.instance.btnYes.onClick.AddListener(ButtonYes);

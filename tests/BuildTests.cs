@@ -105,6 +105,22 @@ public class BuildTests
     }
 
     [Fact]
+    public void TurnedTwiceAndCancelledANeverTurnedBarnOrMainHouseStaysUnmirrored()
+    {
+        Farm.Free();
+        foreach (string n in new[] { "NhaKho", "MainHouse" })
+        {
+            Farm.Do("hold " + n + " 1.1");
+            Farm.Do("click DialogDiChuyen/btnRotate");
+            Farm.Do("click DialogDiChuyen/btnRotate");
+            Farm.Do("click DialogDiChuyen/btnNo");
+            Assert.True(GameObject.Find(n).transform.localScale.x > 0, n);
+            Assert.NotEqual(2, Farm.Int("quay" + n));
+        }
+        Farm.NoErrors();
+    }
+
+    [Fact]
     public void DemolishingATextileMillRefundsUsdAndWorkers()
     {
         Farm.Free(12);
