@@ -96,12 +96,12 @@ public class CayLauNam : MonoBehaviour
             // Seconds since 1 January 2000 (days × 86400 + h×3600 + m×60 + s). The same formula
             // is saved each tick in cayLon, so elapsed offline time is the difference between the
             // two, also across New Year.
-            int timeDungGame = (DateTime.Now - new DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second;
+            int timehientai = (DateTime.Now - new DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second;
             int timethoat = PlayerPrefs.GetInt("timethoat" + this.gameObject.name);
 
             // Elapsed real seconds since the last saved tick. Example: saved 90000, now 90300, so
             // hieu = 300.
-            int hieu = timeDungGame - timethoat;
+            int hieu = timehientai - timethoat;
             if (PlayerPrefs.GetInt("dungphanbon" + this.gameObject.name) == 1)
             {
                 this.transform.GetChild(2).gameObject.SetActive(true);

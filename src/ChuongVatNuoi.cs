@@ -76,13 +76,12 @@ public class ChuongVatNuoi : MonoBehaviour {
                 // Seconds since 1 January 2000, built from whole days, hour, minute and second.
                 // Day 2 at 01:00:05 gives 2*86400 + 3600 + 5 = 176405. The value is compared with
                 // the stamp ChoAn saves each tick.
-                double x = (System.DateTime.Now - new System.DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + System.DateTime.Now.Hour * 60 * 60 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second;
-                int z = (int)x;
+                int timehientai = (System.DateTime.Now - new System.DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + System.DateTime.Now.Hour * 60 * 60 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second;
                 // Seconds spent away since ChoAn last saved. If that covers the saved remaining
                 // feed time, the pen goes straight to harvest. Otherwise the countdown resumes
                 // from what is left, e.g. 120 saved - 45 away = 75.
-                int y = z - PlayerPrefs.GetInt("timevatnuoithoat" + gameObject.name);
-                if (y >= PlayerPrefs.GetInt("timevatnuoi" + gameObject.name)) {
+                int hieu = timehientai - PlayerPrefs.GetInt("timevatnuoithoat" + gameObject.name);
+                if (hieu >= PlayerPrefs.GetInt("timevatnuoi" + gameObject.name)) {
                     timean = 0;
                     for (int i = 0; i < transform.GetChild(5).childCount; i++) {
                         transform.GetChild(5).GetChild(i).GetComponent<Spine.Unity.SkeletonAnimation>().AnimationName = "thuhoach";
@@ -91,7 +90,7 @@ public class ChuongVatNuoi : MonoBehaviour {
                     PlayerPrefs.SetString("trangthai" + gameObject.name, "thuhoach");
                 } else {
                     timegoc = Manager.instance.vn.data[idchuong].time;
-                    timean = PlayerPrefs.GetInt("timevatnuoi" + gameObject.name) - y;
+                    timean = PlayerPrefs.GetInt("timevatnuoi" + gameObject.name) - hieu;
                     for (int i = 0; i < transform.GetChild(5).childCount; i++) {
                         transform.GetChild(5).GetChild(i).GetComponent<Spine.Unity.SkeletonAnimation>().AnimationName = "an";
                     }
@@ -326,9 +325,7 @@ public class ChuongVatNuoi : MonoBehaviour {
         // Remaining time and a timestamp are saved every second. This lets Start work out offline
         // progress after the game is closed.
         PlayerPrefs.SetInt("timevatnuoi" + this.gameObject.name, timean);
-        double x = (System.DateTime.Now - new System.DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + System.DateTime.Now.Hour * 60 * 60 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second;
-        int y = (int)x;
-        PlayerPrefs.SetInt("timevatnuoithoat" + this.gameObject.name, y);
+        PlayerPrefs.SetInt("timevatnuoithoat" + this.gameObject.name, (System.DateTime.Now - new System.DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + System.DateTime.Now.Hour * 60 * 60 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second);
 
         if (PlayerPrefs.GetString("dialoghientime") == this.gameObject.name) {
             DialogHienTime.instance.txtTime.text = timean / 60 + " : " + timean % 60;

@@ -82,10 +82,10 @@ public class MoThemODat : MonoBehaviour
         else if(PlayerPrefs.HasKey("time"+gameObject.name))
         {
             // Seconds since 1 January 2000, measured against the save made on the last tick.
-            int x = (DateTime.Now - new DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second - PlayerPrefs.GetInt("timethoat" + gameObject.name);
+            int hieu = (DateTime.Now - new DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second - PlayerPrefs.GetInt("timethoat" + gameObject.name);
             // Elapsed time covers what was left, so the plot completes as if the countdown had run
             // while the game was closed.
-            if(x >= PlayerPrefs.GetInt("time"+gameObject.name))
+            if(hieu >= PlayerPrefs.GetInt("time"+gameObject.name))
             {
                 unLock = 3;
                 hoanthanh();
@@ -94,7 +94,7 @@ public class MoThemODat : MonoBehaviour
             {
                 // Example: 40 seconds were left and 15 have passed, so time becomes 25 and the
                 // countdown resumes.
-                time = PlayerPrefs.GetInt("time"+gameObject.name) - x;
+                time = PlayerPrefs.GetInt("time"+gameObject.name) - hieu;
                 MoXayDung();
             }
            

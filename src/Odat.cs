@@ -92,10 +92,10 @@ public class Odat : MonoBehaviour
             // Seconds since 1 January 2000 minus the time saved at the last tick, also across
             // New Year. Example: saved at day 10 12:00:00 (907200), now day 10 12:05:00 (907500)
             // gives 300.
-            int timehientai = (DateTime.Now - new DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second - PlayerPrefs.GetInt("timethoat" + gameObject.name);
+            int hieu = (DateTime.Now - new DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + DateTime.Now.Hour * 60 * 60 + DateTime.Now.Minute * 60 + DateTime.Now.Second - PlayerPrefs.GetInt("timethoat" + gameObject.name);
             // "timeodat" holds the seconds left at the last tick, so elapsed time at or past it
             // means the crop ripened while the game was closed.
-            if (timehientai >= PlayerPrefs.GetInt("timeodat" + gameObject.name))
+            if (hieu >= PlayerPrefs.GetInt("timeodat" + gameObject.name))
             {
                 checkTrong = true;
                 time = 0;
@@ -114,7 +114,7 @@ public class Odat : MonoBehaviour
                 }
                 // Remaining time is the saved countdown minus offline seconds, e.g. 600 saved and
                 // 300 away leaves 300.
-                time = PlayerPrefs.GetInt("timeodat" + gameObject.name) - timehientai;
+                time = PlayerPrefs.GetInt("timeodat" + gameObject.name) - hieu;
                 lon = StartCoroutine(cayLon());
             }
             if (PlayerPrefs.GetInt("dungphanbon" + gameObject.name) == 1)
