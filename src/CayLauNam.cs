@@ -716,8 +716,8 @@ public class CayLauNam : MonoBehaviour
             {
 
                 Vector2 pos = transform.TransformPoint(NodeToCenterLocalPos(positionX, positionZ));
-                Vector2 p = Manager.instance.FindNodeInMaps(pos);
-                if (Manager.instance.myArray[(int)p.x, (int)p.y] == 1)
+                Vector2 node = Manager.instance.FindNodeInMaps(pos);
+                if (Manager.instance.myArray[(int)node.x, (int)node.y] == 1)
                 {
                     count++;
                     ChuyenMauDo();

@@ -45,8 +45,8 @@ public class ChuongVatNuoi : MonoBehaviour {
         if (!checkDiChuyen) {
             for (int i = 0; i < sizeX; i++) {
                 for (int j = 0; j < sizeZ; j++) {
-                    Vector2 testNode = transform.TransformPoint(NodeToLocalPos(i, j));
-                    Manager.instance.SetArray(testNode);
+                    Vector2 pos = transform.TransformPoint(NodeToLocalPos(i, j));
+                    Manager.instance.SetArray(pos);
                 }
             }
         }
@@ -393,8 +393,8 @@ public class ChuongVatNuoi : MonoBehaviour {
         BeginMove();
         for (int i = 0; i < sizeX; i++) {
             for (int j = 0; j < sizeZ; j++) {
-                Vector2 testNode = transform.TransformPoint(NodeToLocalPos(i, j));
-                Manager.instance.RemoveArray(testNode);
+                Vector2 pos = transform.TransformPoint(NodeToLocalPos(i, j));
+                Manager.instance.RemoveArray(pos);
             }
         }
     }
@@ -431,8 +431,8 @@ public class ChuongVatNuoi : MonoBehaviour {
         checkDiChuyen = false;
         for (int i = 0; i < sizeX; i++) {
             for (int j = 0; j < sizeZ; j++) {
-                Vector2 testNode = transform.TransformPoint(NodeToLocalPos(i, j));
-                Manager.instance.SetArray(testNode);
+                Vector2 pos = transform.TransformPoint(NodeToLocalPos(i, j));
+                Manager.instance.SetArray(pos);
             }
         }
         // With no saved x key this is a first placement. It charges price and workers, sets level
@@ -509,8 +509,8 @@ public class ChuongVatNuoi : MonoBehaviour {
                 checkDiChuyen = false;
                 for (int i = 0; i < sizeX; i++) {
                     for (int j = 0; j < sizeZ; j++) {
-                        Vector2 testNode = transform.TransformPoint(NodeToLocalPos(i, j));
-                        Manager.instance.SetArray(testNode);
+                        Vector2 pos = transform.TransformPoint(NodeToLocalPos(i, j));
+                        Manager.instance.SetArray(pos);
                     }
                 }
                 SetOder();
@@ -644,9 +644,9 @@ public class ChuongVatNuoi : MonoBehaviour {
         int check = 0;
         for (int i = 0; i < sizeX; i++) {
             for (int j = 0; j < sizeZ; j++) {
-                Vector2 testNode = transform.TransformPoint(NodeToCenterLocalPos(i, j));
-                Vector2 val = Manager.instance.FindNodeInMaps(testNode);
-                if (Manager.instance.myArray[(int)val.x, (int)val.y] == 1) {
+                Vector2 pos = transform.TransformPoint(NodeToCenterLocalPos(i, j));
+                Vector2 node = Manager.instance.FindNodeInMaps(pos);
+                if (Manager.instance.myArray[(int)node.x, (int)node.y] == 1) {
                     check += 1;
                     ChuyenMauDo();
                 }

@@ -800,11 +800,11 @@ public class Odat : MonoBehaviour
             {
                 // Cell centres are tested so points on shared edges do not fall into neighbouring
                 // cells.
-                Vector2 v = transform.TransformPoint(NodeToCenterLocalPos(x, z));
-                Vector2 nodeitem = Manager.instance.FindNodeInMaps(v);
+                Vector2 pos = transform.TransformPoint(NodeToCenterLocalPos(x, z));
+                Vector2 node = Manager.instance.FindNodeInMaps(pos);
                 // A cell value of 1 means occupied; any hit turns the footprint red and disables
                 // confirm.
-                if (Manager.instance.myArray[(int)nodeitem.x, (int)nodeitem.y] == 1)
+                if (Manager.instance.myArray[(int)node.x, (int)node.y] == 1)
                 {
                     soluongTrung++;
                     ChuyenMauDo();
