@@ -159,8 +159,8 @@ public class CayLauNam : MonoBehaviour
         if (checkDiChuyen)
         {
             Vector3 posOld = this.transform.position;
-            Vector3 posFormat = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            Vector3 posNew = Manager.instance.posNew(posFormat);
+            Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector3 posNew = Manager.instance.posNew(mousePos);
             this.transform.position = posNew;
             // Overlap is rechecked only when the snapped position actually changes. This avoids a
             // grid scan on every drag frame.

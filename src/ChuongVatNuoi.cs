@@ -121,11 +121,11 @@ public class ChuongVatNuoi : MonoBehaviour {
     }
     private void OnMouseDrag() {
         if (checkDiChuyen) {
-            Vector3 oldPoiont = transform.position;
-            Vector3 mouseWorldPoint = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            Vector3 newPoint = Manager.instance.posNew(mouseWorldPoint);
-            transform.position = newPoint;
-            if (newPoint != oldPoiont) {
+            Vector3 posOld = transform.position;
+            Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector3 posNew = Manager.instance.posNew(mousePos);
+            transform.position = posNew;
+            if (posNew != posOld) {
                 checkTrung();
                 if (PlayerPrefs.GetInt("huongdan") == 28) {
                     Manager.instance.SinhBanTayCanvas(GameObject.Find("DialogDiChuyen/btnYes").transform);

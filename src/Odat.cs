@@ -145,11 +145,11 @@ public class Odat : MonoBehaviour
     {
         if (checkDiChuyen)
         {
-            Vector3 pos1 = transform.position;
-            Vector3 pos2 = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            Vector3 pos3 = Manager.instance.posNew(pos2);
-            transform.position = pos3;
-            if (pos3 != pos1)
+            Vector3 posOld = transform.position;
+            Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector3 posNew = Manager.instance.posNew(mousePos);
+            transform.position = posNew;
+            if (posNew != posOld)
             {
                 checkTrung();
             }
