@@ -791,28 +791,28 @@ public class CayLauNam : MonoBehaviour
 
     public void SetOder()
     {
-        Vector3 playerPos = this.transform.GetChild(1).position;
+        Vector3 pos = this.transform.GetChild(1).position;
         // Lower objects draw in front. Example: y = 3.2 → (40 − 3.2) × 100 = 3680. Positions with
         // y above 40 give negative orders.
-        this.transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40f - playerPos.y) * 100f);
+        this.transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40f - pos.y) * 100f);
         this.transform.GetChild(1).GetComponent<SpriteRenderer>().sortingLayerName = "Default";
     }
 
     public void SetOderBuild()
     {
-        Vector3 playerPos = this.transform.GetChild(1).position;
+        Vector3 pos = this.transform.GetChild(1).position;
         for (int i = 0; i < this.transform.GetChild(3).childCount; i++)
         {
             // The child named "4" keeps its own sorting order.
             if (this.transform.GetChild(3).GetChild(i).name != "4")
             {
-                this.transform.GetChild(3).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40f - playerPos.y) * 100f);
+                this.transform.GetChild(3).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40f - pos.y) * 100f);
 
             }
         }
         for(int i = 0; i<this.transform.GetChild(4).childCount; i++)
         {
-            this.transform.GetChild(4).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40f - playerPos.y) * 100f);
+            this.transform.GetChild(4).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40f - pos.y) * 100f);
         }
     }
 }

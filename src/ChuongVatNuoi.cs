@@ -723,12 +723,12 @@ public class ChuongVatNuoi : MonoBehaviour {
     /// above the building and the overlay child 2 above.
     /// </summary>
     public void SetOder() {
-        Vector3 setoder = transform.GetChild(1).position;
-        int setsizeX = Mathf.RoundToInt((40 - setoder.y) * 100);
-        transform.GetChild(1).GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = setsizeX;
-        transform.GetChild(1).GetChild(0).GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = setsizeX + 2;
+        Vector3 pos = transform.GetChild(1).position;
+        int order = Mathf.RoundToInt((40 - pos.y) * 100);
+        transform.GetChild(1).GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = order;
+        transform.GetChild(1).GetChild(0).GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = order + 2;
         for (int i = 0; i < transform.GetChild(5).childCount; i++) {
-            transform.GetChild(5).GetChild(i).GetComponent<MeshRenderer>().sortingOrder = setsizeX + 1;
+            transform.GetChild(5).GetChild(i).GetComponent<MeshRenderer>().sortingOrder = order + 1;
         }
         transform.GetChild(1).GetChild(0).GetComponent<SpriteRenderer>().sortingLayerName = "Default";
     }
@@ -736,14 +736,14 @@ public class ChuongVatNuoi : MonoBehaviour {
     /// Construction sprites use the same depth formula, except the child named "4".
     /// </summary>
     public void SetOderBuild() {
-        Vector3 setoder = transform.GetChild(1).position;
+        Vector3 pos = transform.GetChild(1).position;
         for (int i = 0; i < transform.GetChild(2).childCount; i++) {
             if (transform.GetChild(2).GetChild(i).name != "4") {
-                transform.GetChild(2).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - setoder.y) * 100);
+                transform.GetChild(2).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - pos.y) * 100);
             }
         }
         for (int i = 0; i < transform.GetChild(3).childCount; i++) {
-            transform.GetChild(3).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - setoder.y) * 100);
+            transform.GetChild(3).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - pos.y) * 100);
         }
     }
 }
