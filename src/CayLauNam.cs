@@ -320,16 +320,16 @@ public class CayLauNam : MonoBehaviour
         {
             return;
         }
-        int slMua;
+        int slsp;
         if (PlayerPrefs.GetInt("dungphanbon" + this.gameObject.name) == 0)
         {
-            slMua = Manager.instance.cln.data[idCay].sanluong + PlayerPrefs.GetInt("level" + this.gameObject.name) - 1 + Manager.instance.cln.data[idCay].slLaKho + PlayerPrefs.GetInt("level" + this.gameObject.name) - 1;
+            slsp = Manager.instance.cln.data[idCay].sanluong + PlayerPrefs.GetInt("level" + this.gameObject.name) - 1 + Manager.instance.cln.data[idCay].slLaKho + PlayerPrefs.GetInt("level" + this.gameObject.name) - 1;
         }
         else
         {
-            slMua = Manager.instance.cln.data[idCay].sanluong + PlayerPrefs.GetInt("level" + this.gameObject.name) - 1 + 2 + Manager.instance.cln.data[idCay].slLaKho + PlayerPrefs.GetInt("level" + this.gameObject.name) - 1;
+            slsp = Manager.instance.cln.data[idCay].sanluong + PlayerPrefs.GetInt("level" + this.gameObject.name) - 1 + 2 + Manager.instance.cln.data[idCay].slLaKho + PlayerPrefs.GetInt("level" + this.gameObject.name) - 1;
         }
-        int total = PlayerPrefs.GetInt("succhua") + slMua;
+        int total = PlayerPrefs.GetInt("succhua") + slsp;
 
         // If storage would overflow, nothing is collected and the ripe fruit waits for space.
         if (total > PlayerPrefs.GetInt("succhuamax"))
@@ -338,7 +338,7 @@ public class CayLauNam : MonoBehaviour
         }
         else
         {
-            Manager.instance.tangKho(slMua);
+            Manager.instance.tangKho(slsp);
             if (PlayerPrefs.GetInt("dungphanbon" + this.gameObject.name) == 0)
             {
                 PlayerPrefs.SetInt("slqua" + idCay, PlayerPrefs.GetInt("slqua" + idCay) + Manager.instance.cln.data[idCay].sanluong + (PlayerPrefs.GetInt("level" + this.gameObject.name)-1));

@@ -351,13 +351,13 @@ public class ChuongVatNuoi : MonoBehaviour {
     public void thuHoach() {
         // Harvest amount is the main product plus the by-product, each raised by level - 1. With
         // sanluong 3, sanluongphan 1 and level 2 that is 3 + 1 + 1 + 1 = 6.
-        int ss = Manager.instance.vn.data[idchuong].sanluong + PlayerPrefs.GetInt("level" + gameObject.name) - 1 + Manager.instance.vn.data[idchuong].sanluongphan + PlayerPrefs.GetInt("level" + gameObject.name) - 1;
+        int slsp = Manager.instance.vn.data[idchuong].sanluong + PlayerPrefs.GetInt("level" + gameObject.name) - 1 + Manager.instance.vn.data[idchuong].sanluongphan + PlayerPrefs.GetInt("level" + gameObject.name) - 1;
         // The harvest is refused whole, with no partial collection, if the depot total would pass
         // succhuamax. The state then stays "thuhoach" so the pen can be tapped again.
-        if (PlayerPrefs.GetInt("succhua") + ss > PlayerPrefs.GetInt("succhuamax")) {
+        if (PlayerPrefs.GetInt("succhua") + slsp > PlayerPrefs.GetInt("succhuamax")) {
             Manager.instance.ThongBao("Không đủ chỗ trống trong kho!", "Not enough space in depot!", "Tidak cukup ruang di depo!", transform.position);
         } else {
-            Manager.instance.tangKho(ss);
+            Manager.instance.tangKho(slsp);
             PlayerPrefs.SetString("trangthai" + gameObject.name, "doi");
             // The main product and the by-product go to separate stock keys. The by-product always
             // goes to product slot 25, whatever the pen.
@@ -369,8 +369,8 @@ public class ChuongVatNuoi : MonoBehaviour {
             }
             transform.GetChild(6).gameObject.SetActive(false);
             Manager.instance.IconFlyExp(Manager.instance.vn.data[idchuong].exp, transform.GetChild(1).position);
-            GameObject dn = Instantiate(Manager.instance.vn.data[idchuong].hieuung, transform.GetChild(1).position, Quaternion.identity);
-            Destroy(dn, 3);
+            GameObject effect = Instantiate(Manager.instance.vn.data[idchuong].hieuung, transform.GetChild(1).position, Quaternion.identity);
+            Destroy(effect, 3);
 
             DialogDonHang.instance.CheckDonHang();
             btnSetting.instance.thuHoach();
