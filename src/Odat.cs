@@ -392,16 +392,16 @@ public class Odat : MonoBehaviour
             }
         }
     }
-    public void trongCay(int j)
+    public void trongCay(int id)
     {
         if(PlayerPrefs.GetInt("huongdan") == 9)
         {
             StartCoroutine(delayHd());
         }
-        if (PlayerPrefs.GetInt("usd") >= Manager.instance.ns.data[j].giamua)
+        if (PlayerPrefs.GetInt("usd") >= Manager.instance.ns.data[id].giamua)
         {
             transform.GetChild(6).gameObject.SetActive(false);
-            Manager.instance.TangUsd(-Manager.instance.ns.data[j].giamua);
+            Manager.instance.TangUsd(-Manager.instance.ns.data[id].giamua);
             if(PlayerPrefs.GetInt("huongdan") == 9)
             {
                 DialogTrongNongSan.instance.dong();
@@ -410,7 +410,7 @@ public class Odat : MonoBehaviour
             {
                 DialogTrongNongSan.instance.Close();
             }
-            idCay = j;
+            idCay = id;
             timegoc = Manager.instance.ns.data[idCay].time;
             time = timegoc;
             checkTrong = true;
