@@ -698,7 +698,7 @@ public class ChuongVatNuoi : MonoBehaviour {
     /// </summary>
     IEnumerator HoanThanhXay() {
         transform.GetChild(7).gameObject.SetActive(true);
-        GameObject pf = Instantiate(phaoHoa, new Vector3(transform.GetChild(4).position.x, transform.GetChild(4).position.y + 1, 0), Quaternion.identity);
+        Instantiate(phaoHoa, new Vector3(transform.GetChild(4).position.x, transform.GetChild(4).position.y + 1, 0), Quaternion.identity);
         transform.GetChild(3).gameObject.SetActive(false);
         transform.GetChild(1).gameObject.SetActive(true);
         transform.GetChild(5).gameObject.SetActive(true);
