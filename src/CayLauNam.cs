@@ -656,10 +656,10 @@ public class CayLauNam : MonoBehaviour
     {
         Vector3 localPos = transform.InverseTransformPoint(target);
         float pointOnAxisX = (localPos.x) * 100;
-        int value = Mathf.RoundToInt(((((localPos.y * 100) - (pointOnAxisX * W_H_RATE))) / (2 * W_H_RATE)));
+        int z = Mathf.RoundToInt(((((localPos.y * 100) - (pointOnAxisX * W_H_RATE))) / (2 * W_H_RATE)));
 
-        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(pointOnAxisX + value) / cellSize);
-        int nodeZ = Mathf.FloorToInt(value / cellSize);
+        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(pointOnAxisX + z) / cellSize);
+        int nodeZ = Mathf.FloorToInt(z / cellSize);
 
         return new Vector2(nodeX, nodeZ);
     }

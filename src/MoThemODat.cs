@@ -56,9 +56,9 @@ public class MoThemODat : MonoBehaviour
         if(unLock != 4)
         for (int x = 0; x < sizeX; x++)
         {
-            for (int y = 0; y < sizeZ; y++)
+            for (int z = 0; z < sizeZ; z++)
             {
-                Vector2 pos = transform.TransformPoint(NodeToLocalPos(x, y));
+                Vector2 pos = transform.TransformPoint(NodeToLocalPos(x, z));
                 Manager.instance.SetArray(pos);
             }
         }
@@ -282,9 +282,9 @@ public class MoThemODat : MonoBehaviour
     {
         for (int x = 0; x < sizeX; x++)
         {
-            for (int y = 0; y < sizeZ; y++)
+            for (int z = 0; z < sizeZ; z++)
             {
-                Vector2 pos = transform.TransformPoint(NodeToLocalPos(x, y));
+                Vector2 pos = transform.TransformPoint(NodeToLocalPos(x, z));
                 Manager.instance.RemoveArray(pos);
             }
         }
@@ -361,9 +361,9 @@ public class MoThemODat : MonoBehaviour
         var local = transform.InverseTransformPoint(target);
         var x = local.x * 100f;
         var z = Mathf.RoundToInt((local.y * 100f - x * W_H_RATE) / (2 * W_H_RATE));
-        var _x = Mathf.FloorToInt(Mathf.RoundToInt(x + z) / cellSize);
-        var _z = Mathf.FloorToInt(z / cellSize);
-        return new Vector2(_x, _z);
+        var nodeX = Mathf.FloorToInt(Mathf.RoundToInt(x + z) / cellSize);
+        var nodeZ = Mathf.FloorToInt(z / cellSize);
+        return new Vector2(nodeX, nodeZ);
     }
 
     public Vector2 NodeToCenterLocalPos(float nodeX, float nodeZ)
