@@ -199,7 +199,7 @@ public class CayLauNam : MonoBehaviour
                         DialogTimeXay.instance.show(this.gameObject.name, this.transform.GetChild(1).position);
                         // Shown as minutes:seconds with no zero padding. Example: 125 → "2:5".
                         DialogTimeXay.instance.txtTime.text = (timeXayDung / 60).ToString() + ":" + timeXayDung % 60;
-                        DialogTimeXay.instance.imgFill.fillAmount = (float)(Manager.instance.cln.data[idcongtrinh].timexay - timeXayDung) / (float)Manager.instance.cln.data[idcongtrinh].timexay;
+                        DialogTimeXay.instance.imgFill.fillAmount = (float)(Manager.instance.cln.data[idcongtrinh].timexay - timeXayDung) / Manager.instance.cln.data[idcongtrinh].timexay;
                     }
                     else
                     {
@@ -223,7 +223,7 @@ public class CayLauNam : MonoBehaviour
                         if (PlayerPrefs.GetString("timecaylaunam") == this.gameObject.name)
                         {
                             DialogTrongCayLauNam.instance.txtTime.text = (time / 60).ToString() + " : " + time % 60;
-                            DialogTrongCayLauNam.instance.imgFill.fillAmount = (float)(timegoc - time) / (float)timegoc;
+                            DialogTrongCayLauNam.instance.imgFill.fillAmount = (float)(timegoc - time) / timegoc;
                             // The skip cost is the whole minutes left plus 2. Example: time 130 →
                             // 4.
                             DialogTrongCayLauNam.instance.txtCoin.text = ((time / 60) + 2).ToString();
@@ -393,7 +393,7 @@ public class CayLauNam : MonoBehaviour
         if (PlayerPrefs.GetString("timecaylaunam") == this.gameObject.name)
         {
             DialogTrongCayLauNam.instance.txtTime.text = (time / 60).ToString() + " : " + time % 60;
-            DialogTrongCayLauNam.instance.imgFill.fillAmount = (float)(timegoc - time) / (float)timegoc;
+            DialogTrongCayLauNam.instance.imgFill.fillAmount = (float)(timegoc - time) / timegoc;
 
             DialogTrongCayLauNam.instance.txtCoin.text = ((time / 60) + 2).ToString();
             DialogTrongCayLauNam.instance.vang = ((time / 60) + 2);
@@ -751,7 +751,7 @@ public class CayLauNam : MonoBehaviour
         if (PlayerPrefs.GetString("hientimexay") == this.gameObject.name)
         {
             DialogTimeXay.instance.txtTime.text = (timeXayDung / 60).ToString() + ":" + timeXayDung % 60;
-            DialogTimeXay.instance.imgFill.fillAmount = (float)(Manager.instance.cln.data[idcongtrinh].timexay - timeXayDung) / (float)Manager.instance.cln.data[idcongtrinh].timexay;
+            DialogTimeXay.instance.imgFill.fillAmount = (float)(Manager.instance.cln.data[idcongtrinh].timexay - timeXayDung) / Manager.instance.cln.data[idcongtrinh].timexay;
         }
         if (timeXayDung > 0)
         {

@@ -21,7 +21,7 @@ public class Odat : MonoBehaviour
     [SerializeField] int cellSize;
 
     [SerializeField] float W_H_RATE;
-    float Y_CORRECT = (float)(Mathf.Cos(Mathf.PI / -6) * Mathf.Sqrt(2));
+    float Y_CORRECT = Mathf.Cos(Mathf.PI / -6) * Mathf.Sqrt(2);
 
     Coroutine move;
     public bool checkDiChuyen;
@@ -867,7 +867,7 @@ public class Odat : MonoBehaviour
         {
             time2 = Time.time;
             yield return new WaitForSeconds(0.01f);
-            transform.GetChild(4).transform.position = new Vector3(transform.GetChild(4).position.x, transform.GetChild(4).position.y + (float)0.01, 0);
+            transform.GetChild(4).transform.position = new Vector3(transform.GetChild(4).position.x, transform.GetChild(4).position.y + 0.01f, 0);
         }
         transform.GetChild(4).gameObject.SetActive(false);
 
