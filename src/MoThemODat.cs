@@ -138,8 +138,8 @@ public class MoThemODat : MonoBehaviour
                 {
                     DialogTimeXay.instance.show(gameObject.name, transform.GetChild(1).position);
                     DialogTimeXay.instance.txtTime.text = time / 60 + ":" + time % 60;
-                    // The bar assumes a 60 second total. Example: time 45 gives a fill of 0.25.
-                    DialogTimeXay.instance.imgFill.fillAmount = (float) (60 - time) / 60;
+                    // The bar's total is timeGoc, 60 s. Example: time 45 gives a fill of 0.25.
+                    DialogTimeXay.instance.imgFill.fillAmount = (float) (timeGoc - time) / timeGoc;
                 }
 
                 if (unLock == 3)
@@ -160,7 +160,7 @@ public class MoThemODat : MonoBehaviour
                     {
                         DialogTimeXay.instance.show(gameObject.name, transform.GetChild(1).position);
                         DialogTimeXay.instance.txtTime.text = time / 60 + ":" + time % 60;
-                        DialogTimeXay.instance.imgFill.fillAmount = (float) (60 - time) / 60;
+                        DialogTimeXay.instance.imgFill.fillAmount = (float) (timeGoc - time) / timeGoc;
                     }
 
                     if (unLock == 3)
@@ -260,7 +260,7 @@ public class MoThemODat : MonoBehaviour
         if (PlayerPrefs.GetString("hientimexay") == gameObject.name)
         {
             DialogTimeXay.instance.txtTime.text = time / 60 + ":" + time % 60;
-            DialogTimeXay.instance.imgFill.fillAmount = (float) (60 - time) / 60;
+            DialogTimeXay.instance.imgFill.fillAmount = (float) (timeGoc - time) / timeGoc;
         }
         
 
