@@ -617,16 +617,16 @@ public class CayLauNam : MonoBehaviour
             Gizmos.color = gizmosColor;
             for (int x = 0; x <= sizeX; x++)
             {
-                Vector3 point1 = NodeToLocalPos(x, 0);
-                Vector3 point2 = NodeToLocalPos(x, sizeZ);
-                Gizmos.DrawLine(transform.TransformPoint(point1), transform.TransformPoint(point2));
+                Vector3 start = NodeToLocalPos(x, 0);
+                Vector3 end = NodeToLocalPos(x, sizeZ);
+                Gizmos.DrawLine(transform.TransformPoint(start), transform.TransformPoint(end));
             }
 
             for (int z = 0; z <= sizeZ; z++)
             {
-                Vector3 point1 = NodeToLocalPos(0, z);
-                Vector3 point2 = NodeToLocalPos(sizeX, z);
-                Gizmos.DrawLine(transform.TransformPoint(point1), transform.TransformPoint(point2));
+                Vector3 start = NodeToLocalPos(0, z);
+                Vector3 end = NodeToLocalPos(sizeX, z);
+                Gizmos.DrawLine(transform.TransformPoint(start), transform.TransformPoint(end));
             }
         }
     }
