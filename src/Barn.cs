@@ -17,7 +17,7 @@ public class Barn : MonoBehaviour
     [SerializeField] private float W_H_RATE;
     #endregion
     /// <summary>
-    /// The Y_CORRECT term is multiplied by pos_y, which is always 0 in both node conversions, so it
+    /// The Y_CORRECT term is multiplied by y, which is always 0 in both node conversions, so it
     /// adds nothing to the result.
     /// </summary>
     private readonly float Y_CORRECT = Mathf.Cos(-0.5235988f) * Mathf.Sqrt(2f) ;
@@ -370,11 +370,11 @@ public class Barn : MonoBehaviour
     /// </summary>
     public Vector2 NodeToLocalPos(int nodeX, int nodeZ)
     {
-        float pos_x = nodeX * cellSize;
-        float pos_y = 0;
-        float pos_z = nodeZ * cellSize;
-        float localX = (pos_x - pos_z);
-        float localY = pos_y * Y_CORRECT + (pos_x + pos_z) * W_H_RATE;
+        float x = nodeX * cellSize;
+        float y = 0;
+        float z = nodeZ * cellSize;
+        float localX = (x - z);
+        float localY = y * Y_CORRECT + (x + z) * W_H_RATE;
         var 
             vector = new Vector2(localX * 0.01f, localY * 0.01f);
         return vector;
@@ -383,20 +383,20 @@ public class Barn : MonoBehaviour
     {
         Vector3 localTarget = transform.InverseTransformPoint(target);
         // Multiplying by 100 undoes the 0.01 scale of NodeToLocalPos.
-        float localX = localTarget.x * 100;
-        int nodeZ = Mathf.RoundToInt((localTarget.y * 100 - localX * W_H_RATE) / (2 * W_H_RATE));
-        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(localX + nodeZ) / cellSize);
-        int x = Mathf.FloorToInt(Mathf.RoundToInt(nodeZ) / cellSize);
-        return new Vector2(nodeX, x);
+        float x = localTarget.x * 100;
+        int z = Mathf.RoundToInt((localTarget.y * 100 - x * W_H_RATE) / (2 * W_H_RATE));
+        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(x + z) / cellSize);
+        int nodeZ = Mathf.FloorToInt(Mathf.RoundToInt(z) / cellSize);
+        return new Vector2(nodeX, nodeZ);
     }
     public Vector2 NodeToCenterLocalPos(float nodeX, float nodeZ)
     {
         // cellSize / 2 is integer division, so with cellSize 25 the offset is 12.
-        float pos_x = nodeX * cellSize + (cellSize / 2);
-        float pos_y = 0;
-        float pos_z = nodeZ * cellSize + (cellSize / 2);
-        float localX = (pos_x - pos_z);
-        float localY = pos_y * Y_CORRECT + (pos_x + pos_z) * W_H_RATE;
+        float x = nodeX * cellSize + (cellSize / 2);
+        float y = 0;
+        float z = nodeZ * cellSize + (cellSize / 2);
+        float localX = (x - z);
+        float localY = y * Y_CORRECT + (x + z) * W_H_RATE;
         var 
             vector = new Vector2(localX * 0.01f, localY * 0.01f);
         return vector;

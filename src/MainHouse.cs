@@ -286,26 +286,26 @@ public class MainHouse : MonoBehaviour
         float y = 0;
         float z = nodeZ * cellSize;
 
-        float newX = (x - z);
-        float newZ = (y * Y_CORRECT) + ((x + z) * W_H_RATE);
+        float localX = (x - z);
+        float localY = (y * Y_CORRECT) + ((x + z) * W_H_RATE);
 
-        return new Vector2((newX * 0.01f), (newZ * 0.01f));
+        return new Vector2((localX * 0.01f), (localY * 0.01f));
     }
 
     public Vector2 FindNodeInMaps(Vector3 target)
     {
-        Vector3 localMouse = transform.InverseTransformPoint(target);
+        Vector3 localTarget = transform.InverseTransformPoint(target);
 
-        float newMouseX = localMouse.x * 100;
+        float x = localTarget.x * 100;
         // This inverts NodeToLocalPos to recover the z node in cell units.
-        int floorZ = Mathf.RoundToInt((localMouse.y * 100 - (newMouseX * W_H_RATE)) / (2 * W_H_RATE));
+        int z = Mathf.RoundToInt((localTarget.y * 100 - (x * W_H_RATE)) / (2 * W_H_RATE));
 
         // The division is an integer division, which truncates toward zero. FloorToInt therefore
         // adds nothing, and negative nodes round toward 0.
-        int roundedX = Mathf.FloorToInt(Mathf.RoundToInt(newMouseX + floorZ) / cellSize);
-        int roundedZ = Mathf.FloorToInt(floorZ / cellSize);
+        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(x + z) / cellSize);
+        int nodeZ = Mathf.FloorToInt(z / cellSize);
 
-        return new Vector2(roundedX, roundedZ);
+        return new Vector2(nodeX, nodeZ);
     }
 
     public Vector2 NodeToCenterLocalPos(float nodeX, float nodeZ)
@@ -317,10 +317,10 @@ public class MainHouse : MonoBehaviour
         float y = 0;
         float z = nodeZ * cellSize + cellSize / 2;
 
-        float newX = (x - z);
-        float newZ = (y * Y_CORRECT) + ((x + z) * W_H_RATE);
+        float localX = (x - z);
+        float localY = (y * Y_CORRECT) + ((x + z) * W_H_RATE);
 
-        return new Vector2((newX * 0.01f), (newZ * 0.01f));
+        return new Vector2((localX * 0.01f), (localY * 0.01f));
     }
     #endregion
 

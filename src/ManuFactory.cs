@@ -24,7 +24,7 @@ public class ManuFactory : MonoBehaviour {
     [SerializeField] GameObject phaoHoa;
     private bool usd;
     /// <summary>
-    /// Cosine of -30 degrees times root 2, about 1.2247. Here it only multiplies yCooe, which is
+    /// Cosine of -30 degrees times root 2, about 1.2247. Here it only multiplies y, which is
     /// always 0, so it has no effect on the result.
     /// </summary>
     private float Y_CORRECT = Mathf.Cos(-30f * Mathf.Deg2Rad) * Mathf.Sqrt(2);
@@ -328,13 +328,13 @@ public class ManuFactory : MonoBehaviour {
     /// </summary>
     public Vector2 NodeToLocalPos(int nodeX, int nodeZ)
     {
-        float xCoor = nodeX * cellSize;
-        float yCooe = 0;
-        float zCoor = nodeZ * cellSize;
+        float x = nodeX * cellSize;
+        float y = 0;
+        float z = nodeZ * cellSize;
         //Calculate vi tri 
-        float x = (xCoor - zCoor);
-        float z = (yCooe * Y_CORRECT) + (xCoor + zCoor) * W_H_RATE;
-        return new Vector2(x * 0.01f, z * 0.01f);
+        float localX = (x - z);
+        float localY = (y * Y_CORRECT) + (x + z) * W_H_RATE;
+        return new Vector2(localX * 0.01f, localY * 0.01f);
     }
     /// <summary>
     /// Inverse of NodeToLocalPos. The position is scaled back up by 100 before solving for the
@@ -343,10 +343,10 @@ public class ManuFactory : MonoBehaviour {
     public Vector2 FindNodeInMaps(Vector3 target)
     {
         Vector3 convertPos = transform.InverseTransformPoint(target) * 100;
-        int tempZ = Mathf.RoundToInt((convertPos.y - convertPos.x * W_H_RATE) / (2 * W_H_RATE));
-        int tempX = Mathf.FloorToInt(Mathf.RoundToInt(convertPos.x + tempZ) / cellSize);
-        int tempY = Mathf.FloorToInt(tempZ / cellSize);
-        return new Vector2(tempX, tempY);
+        int z = Mathf.RoundToInt((convertPos.y - convertPos.x * W_H_RATE) / (2 * W_H_RATE));
+        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(convertPos.x + z) / cellSize);
+        int nodeZ = Mathf.FloorToInt(z / cellSize);
+        return new Vector2(nodeX, nodeZ);
     }
     /// <summary>
     /// Same as NodeToLocalPos but uses the center of the cell. Sampling the center keeps
@@ -355,13 +355,13 @@ public class ManuFactory : MonoBehaviour {
     /// </summary>
     public Vector2 NodeToCenterLocalPos(float nodeX, float nodeZ)
     {
-        float xCoor = nodeX * cellSize + (cellSize / 2);
-        float yCooe = 0;
-        float zCoor = nodeZ * cellSize + (cellSize / 2);
+        float x = nodeX * cellSize + (cellSize / 2);
+        float y = 0;
+        float z = nodeZ * cellSize + (cellSize / 2);
         //Calculate vi tri 
-        float x = (xCoor - zCoor);
-        float z = (yCooe * Y_CORRECT) + (xCoor + zCoor) * W_H_RATE;
-        return new Vector2(x * 0.01f, z * 0.01f);
+        float localX = (x - z);
+        float localY = (y * Y_CORRECT) + (x + z) * W_H_RATE;
+        return new Vector2(localX * 0.01f, localY * 0.01f);
     }
     public void ChuyenMauDo()
     {

@@ -710,19 +710,19 @@ public class NhaMay : MonoBehaviour
     public Vector2 NodeToLocalPos(int nodeX, int nodeZ)
     {
         //Chuyển hệ toạ độ Nodes sang Isometrics
-        float isoX = nodeX * cellSize;
-        float isoZ = 0;
-        float isoY = nodeZ * cellSize;
+        float x = nodeX * cellSize;
+        float y = 0;
+        float z = nodeZ * cellSize;
 
         //Ma trận --1  1--
         //          1  1
-        var x = isoX - isoY;
-        // Isometric projection: x is the difference of grid axes and y is their sum scaled by
+        var localX = x - z;
+        // Isometric projection: localX is the difference of grid axes and localY their sum scaled by
         // W_H_RATE. The 0.01 factor converts to world units. Example: cellSize=100 and node (1,0)
         // gives (1, W_H_RATE).
-        var y = isoZ * Y_CORRECT + (isoX + isoY) * W_H_RATE;
+        var localY = y * Y_CORRECT + (x + z) * W_H_RATE;
 
-        return new Vector2(x * 0.01f, y * 0.01f);
+        return new Vector2(localX * 0.01f, localY * 0.01f);
     }
 
     //Tìm 1 Node tại vị trí xác định trong không gian
@@ -731,13 +731,13 @@ public class NhaMay : MonoBehaviour
         // Chuyển đổi tọa độ thế giới thành tọa độ local
         var localTarget = transform.InverseTransformPoint(target) ;
 
-        // Tọa độ x,y sau khi chuyển đổi theo chế độ iso
+        // Tọa độ x,z sau khi chuyển đổi theo chế độ iso
         var x = localTarget.x * 100;
-        // Inverts NodeToLocalPos. Since x=isoX−isoY and y=(isoX+isoY)·W_H_RATE,
-        // isoY=(y/W_H_RATE−x)/2 and isoX=x+isoY.
-        var y = Mathf.RoundToInt((localTarget.y * 100 - x * W_H_RATE) / (2 * W_H_RATE));
-        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(x + y) / cellSize);
-        int nodeZ = Mathf.FloorToInt(y / cellSize);
+        // Inverts NodeToLocalPos, where localX=x−z and localY=(x+z)·W_H_RATE. Here x holds
+        // localX, so z=(localY/W_H_RATE−x)/2 and the grid x is x+z.
+        var z = Mathf.RoundToInt((localTarget.y * 100 - x * W_H_RATE) / (2 * W_H_RATE));
+        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(x + z) / cellSize);
+        int nodeZ = Mathf.FloorToInt(z / cellSize);
 
         return new Vector2(nodeX, nodeZ);
     }
@@ -745,16 +745,16 @@ public class NhaMay : MonoBehaviour
     public Vector2 NodeToCenterLocalPos(float nodeX, float nodeZ)
     {
         // Chuyển hệ tọa độ Nodes sang Isometrics
-        var isoX = nodeX * cellSize + cellSize/2;
-        var isoZ = 0f;
-        var isoY = nodeZ * cellSize + cellSize/2;
+        var x = nodeX * cellSize + cellSize/2;
+        var y = 0f;
+        var z = nodeZ * cellSize + cellSize/2;
 
         // Ma trận --1  1--
         //           1  1
-        var x = isoX - isoY ;
-        var y = isoZ * Y_CORRECT + (isoX + isoY) * W_H_RATE;
+        var localX = x - z ;
+        var localY = y * Y_CORRECT + (x + z) * W_H_RATE;
 
-        return new Vector2(x * 0.01f, y * 0.01f); // local pos
+        return new Vector2(localX * 0.01f, localY * 0.01f); // local pos
     }
 
     // xử lý trùng vì trí

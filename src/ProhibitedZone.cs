@@ -81,10 +81,10 @@ public class ProhibitedZone : MonoBehaviour
         float y = 0f;
         float z = nodeZ * cellSize;
 
-        float posX = x - z;
+        float localX = x - z;
         // y is always zero here, so the Y_CORRECT term contributes nothing.
-        float posZ = y * Y_CORRECT + (x + z) * W_H_RATE;
-        return new Vector3(posX * 0.01f, posZ * 0.01f);
+        float localY = y * Y_CORRECT + (x + z) * W_H_RATE;
+        return new Vector3(localX * 0.01f, localY * 0.01f);
     }
 
     /// <summary>
@@ -92,13 +92,13 @@ public class ProhibitedZone : MonoBehaviour
     /// </summary>
     public Vector2 FindNodeInMaps(Vector3 target)
     {
-        Vector3 targetLocalPos = transform.InverseTransformPoint(target);
+        Vector3 localTarget = transform.InverseTransformPoint(target);
 
-        float a = targetLocalPos.x * 100;
-        int nodeZ = Mathf.RoundToInt((targetLocalPos.y * 100 - a * W_H_RATE) / (2 * W_H_RATE));
-        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(a + nodeZ) / (float)cellSize);
+        float x = localTarget.x * 100;
+        int z = Mathf.RoundToInt((localTarget.y * 100 - x * W_H_RATE) / (2 * W_H_RATE));
+        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(x + z) / (float)cellSize);
         // The divisions are in float, so negative positions floor to the negative node.
-        nodeZ = Mathf.FloorToInt(nodeZ / (float)cellSize);
+        int nodeZ = Mathf.FloorToInt(z / (float)cellSize);
        
         return new Vector2(nodeX,nodeZ);
     }
@@ -113,9 +113,9 @@ public class ProhibitedZone : MonoBehaviour
         float y = 0f;
         float z = nodeZ * cellSize + (cellSize / 2);
 
-        float posX = x - z;
-        float posZ = y * Y_CORRECT + (x + z) * W_H_RATE;
-        return new Vector3(posX * 0.01f, posZ * 0.01f);
+        float localX = x - z;
+        float localY = y * Y_CORRECT + (x + z) * W_H_RATE;
+        return new Vector3(localX * 0.01f, localY * 0.01f);
     }
 
 }

@@ -341,37 +341,37 @@ public class SmallHouse : MonoBehaviour {
 
     //lấy vị trí gốc dưới của tile
     public Vector2 NodeToLocalPos(int nodeX, int nodeZ) {
-        float newX = nodeX * cellSize;
-        float newY = 0;
-        float newZ = nodeZ * cellSize;
-        float newX1 = newX - newZ;
-        float newY1 = newY * Y_CORRECT + (newX + newZ) * W_H_RATE;
+        float x = nodeX * cellSize;
+        float y = 0;
+        float z = nodeZ * cellSize;
+        float localX = x - z;
+        float localY = y * Y_CORRECT + (x + z) * W_H_RATE;
 
-        return new Vector2(newX1 * 0.01f, newY1 * 0.01f);
+        return new Vector2(localX * 0.01f, localY * 0.01f);
     }
 
 
     //Tìm node
     public Vector2 FindNodeInMaps(Vector3 target) {
-        Vector3 relative = transform.InverseTransformPoint(target);
+        Vector3 localTarget = transform.InverseTransformPoint(target);
 
-        float newY = relative.x * 100f;
-        int newX = Mathf.RoundToInt((relative.y * 100f - newY * W_H_RATE) / (2 * W_H_RATE));
+        float x = localTarget.x * 100f;
+        int z = Mathf.RoundToInt((localTarget.y * 100f - x * W_H_RATE) / (2 * W_H_RATE));
 
-        int nodeX = Mathf.FloorToInt((Mathf.RoundToInt(newY + newX) / cellSize));
-        int nodeZ = Mathf.FloorToInt((newX / cellSize));
+        int nodeX = Mathf.FloorToInt((Mathf.RoundToInt(x + z) / cellSize));
+        int nodeZ = Mathf.FloorToInt((z / cellSize));
         return new Vector2(nodeX, nodeZ);
     }
 
     //Lấy vị trí trung tâm của tile
     public Vector2 NodeToCenterLocalPos(float nodeX, float nodeZ) {
-        float newX = nodeX * cellSize + cellSize / 2;
-        float newY = 0;
-        float newZ = nodeZ * cellSize + cellSize / 2;
-        float newX1 = newX - newZ;
-        float newY1 = newY * Y_CORRECT + (newX + newZ) * W_H_RATE;
+        float x = nodeX * cellSize + cellSize / 2;
+        float y = 0;
+        float z = nodeZ * cellSize + cellSize / 2;
+        float localX = x - z;
+        float localY = y * Y_CORRECT + (x + z) * W_H_RATE;
 
-        return new Vector2(newX1 * 0.01f, newY1 * 0.01f);
+        return new Vector2(localX * 0.01f, localY * 0.01f);
     }
     public void ChuyenMauDo() {
         DialogMove.instance.btnYes.interactable = false;

@@ -39,7 +39,7 @@ public class VatTrangTri : MonoBehaviour
     private Vector3 posOld;
     private Vector3 posNew;
     /// <summary>
-    /// Unused by the placement math while elevation stays 0; about 1.2247 (cos 30° × √2).
+    /// Unused by the placement math while y stays 0; about 1.2247 (cos 30° × √2).
     /// </summary>
     private float Y_CORRECT = Mathf.Cos(-30f * Mathf.Deg2Rad) * Mathf.Sqrt(2f);
     private float downTime;
@@ -392,48 +392,48 @@ public class VatTrangTri : MonoBehaviour
     /// </summary>
     public Vector2 NodeToLocalPos(int nodeX, int nodeZ)
     {
-        float halfX = nodeX;
-        float elevation = 0f;
-        float halfZ = nodeZ;
+        float x = nodeX;
+        float y = 0f;
+        float z = nodeZ;
 
         // Convert node position to isometric
-        float tmpX = halfX * cellSize - halfZ * cellSize;
-        float tmpZ = elevation * Y_CORRECT + (cellSize * halfX + cellSize * halfZ) * W_H_RATE;
+        float localX = x * cellSize - z * cellSize;
+        float localY = y * Y_CORRECT + (cellSize * x + cellSize * z) * W_H_RATE;
 
         // Divide by 100 as a unit in Unity is 1 meter long
-        return new Vector2(tmpX * 0.01f, tmpZ * 0.01f);
+        return new Vector2(localX * 0.01f, localY * 0.01f);
     }
     public Vector2 FindNodeInMaps(Vector3 target)
     {
-        Vector3 targetPos = transform.InverseTransformPoint(target);
+        Vector3 localTarget = transform.InverseTransformPoint(target);
 
         // This is the position in local space ignoring all y changes
-        float posX = (float)targetPos.x * 100;
+        float x = (float)localTarget.x * 100;
         // Inverts the projection to recover the Z axis in pixels from the local x and y.
-        int posZ = Mathf.RoundToInt(((float)targetPos.y * 100 - posX * W_H_RATE) / (2.0f * W_H_RATE));
+        int z = Mathf.RoundToInt(((float)localTarget.y * 100 - x * W_H_RATE) / (2.0f * W_H_RATE));
 
         // Integer division by cellSize, so negative values truncate toward zero rather than
         // flooring.
-        int x = Mathf.FloorToInt(Mathf.RoundToInt((float)(posX + posZ)) / cellSize);
-        int z = Mathf.FloorToInt(posZ / cellSize);
+        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt((float)(x + z)) / cellSize);
+        int nodeZ = Mathf.FloorToInt(z / cellSize);
 
-        return new Vector2(x, z);
+        return new Vector2(nodeX, nodeZ);
 
     }
     public Vector2 NodeToCenterLocalPos(float nodeX, float nodeZ)
     {
         // Centre of a cell rather than its corner; cellSize / 2 is integer division, so an odd
         // cellSize drops the half pixel.
-        float halfX = nodeX * cellSize + cellSize / 2;
-        float elevation = 0f;
-        float halfZ = nodeZ * cellSize + cellSize / 2;
+        float x = nodeX * cellSize + cellSize / 2;
+        float y = 0f;
+        float z = nodeZ * cellSize + cellSize / 2;
 
         // Convert node position to isometric
-        float tmpX = halfX - halfZ;
-        float tmpZ = elevation * Y_CORRECT + (halfX + halfZ) * W_H_RATE;
+        float localX = x - z;
+        float localY = y * Y_CORRECT + (x + z) * W_H_RATE;
 
         // Divide by 100 as a unit in Unity is 1 meter long
-        return new Vector3(tmpX * 0.01f, tmpZ * 0.01f);
+        return new Vector3(localX * 0.01f, localY * 0.01f);
     }
     public void ChuyenMauDo()
     {
