@@ -422,25 +422,25 @@ public class Barn : MonoBehaviour
     }
     public void checkTrung()
     {
-        int demdo = 0;
+        int check = 0;
         for (int i = 0; i < sizeX; i++)
         {
             for (int j = 0; j < sizeZ; j++)
             {
                 // Cell centres are tested rather than corners, so a point never sits on a shared
                 // edge.
-                Vector2 pos1 = transform.TransformPoint(NodeToCenterLocalPos(i, j));
-                Vector2 checkpos = Manager.instance.FindNodeInMaps(pos1);
-                if (Manager.instance.myArray[(int)checkpos.x, (int)checkpos.y] == 1)
+                Vector2 pos = transform.TransformPoint(NodeToCenterLocalPos(i, j));
+                Vector2 node = Manager.instance.FindNodeInMaps(pos);
+                if (Manager.instance.myArray[(int)node.x, (int)node.y] == 1)
                 {
-                    demdo++;
+                    check++;
                     ChuyenMauDo();
                 }
             }
         }
         // Normal colours are restored only when no cell overlaps. A single hit keeps the barn red
         // and Yes disabled.
-        if (demdo == 0)
+        if (check == 0)
         {
             maubt();
         }

@@ -344,24 +344,24 @@ public class MainHouse : MonoBehaviour
 
     public void checkTrung()
     {
-        int a = 0;
+        int check = 0;
         for (int i = 0; i < sizeX; i++)
         {
             for (int j = 0; j < sizeZ; j++)
             {
                 Vector2 pos = transform.TransformPoint(NodeToCenterLocalPos(i, j));
-                Vector2 pos1 = Manager.instance.FindNodeInMaps(pos);
+                Vector2 node = Manager.instance.FindNodeInMaps(pos);
 
                 // A single occupied cell turns the footprint red and disables Confirm. When no
-                // cell is occupied, a stays at 0 and the normal look is restored.
-                if (Manager.instance.myArray[(int)pos1.x, (int)pos1.y] == 1)
+                // cell is occupied, check stays at 0 and the normal look is restored.
+                if (Manager.instance.myArray[(int)node.x, (int)node.y] == 1)
                 {
-                    a++;
+                    check++;
                     ChuyenMauDo();
                 }
             }
         }
-        if (a == 0)
+        if (check == 0)
         {
             maubt();
         }

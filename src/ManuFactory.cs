@@ -388,20 +388,20 @@ public class ManuFactory : MonoBehaviour {
     /// </summary>
     public void checkTrung()
     {
-        int checkt = 0;
+        int check = 0;
         for (int x = 0; x < sizeX; x++)
         {
             for (int z = 0; z < sizeZ; z++)
             {
-                Vector2 viTri = transform.TransformPoint(NodeToCenterLocalPos(x, z));
-                Vector2 viTri2 = Manager.instance.FindNodeInMaps(viTri);
-                if (Manager.instance.myArray [(int)viTri2.x, (int)viTri2.y] == 1){
-                    checkt++;
+                Vector2 pos = transform.TransformPoint(NodeToCenterLocalPos(x, z));
+                Vector2 node = Manager.instance.FindNodeInMaps(pos);
+                if (Manager.instance.myArray [(int)node.x, (int)node.y] == 1){
+                    check++;
                     ChuyenMauDo();
                 }
             }
         }
-        if (checkt == 0)
+        if (check == 0)
         {
             maubt();
         }

@@ -779,24 +779,24 @@ public class NhaMay : MonoBehaviour
 
     public void checkTrung()
     {
-        int dem = 0;
+        int check = 0;
         for (int i = 0; i < sizeX; i++)
         {
             for (int j = 0; j < sizeZ; j++)
             {
-                Vector2 vec = transform.TransformPoint(NodeToCenterLocalPos(i, j));
-                Vector2 vec2 = Manager.instance.FindNodeInMaps(vec);
+                Vector2 pos = transform.TransformPoint(NodeToCenterLocalPos(i, j));
+                Vector2 node = Manager.instance.FindNodeInMaps(pos);
                 // Every occupied cell under the footprint counts. Any hit turns the footprint red
                 // and disables confirm. The indices come unchecked from Manager.FindNodeInMaps, so
                 // a cell off the map leaves the array's range.
-                if(Manager.instance.myArray[(int)vec2.x, (int)vec2.y] == 1)
+                if(Manager.instance.myArray[(int)node.x, (int)node.y] == 1)
                 {
-                    dem += 1;
+                    check += 1;
                     ChuyenMauDo();
                 }
             }
         }
-        if(dem == 0)
+        if(check == 0)
         {
             maubt();
         }    

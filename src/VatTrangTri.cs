@@ -460,10 +460,10 @@ public class VatTrangTri : MonoBehaviour
             for (int z = 0; z < sizeZ; z++)
             {
                 Vector2 pos = transform.TransformPoint(NodeToCenterLocalPos(x, z));
-                Vector2 temp = Manager.instance.FindNodeInMaps(pos);
+                Vector2 node = Manager.instance.FindNodeInMaps(pos);
                 // myArray holds 1 for an occupied cell; indexes come from the world position, so a
                 // footprint off the map can fall outside the array.
-                if (Manager.instance.myArray[(int)temp.x, (int)temp.y] == 1)
+                if (Manager.instance.myArray[(int)node.x, (int)node.y] == 1)
                 {
                     check++;
                     ChuyenMauDo();
