@@ -57,8 +57,8 @@ public class Barn : MonoBehaviour
             {
                 for (int j = 0; j < sizeZ; j++)
                 {
-                    Vector2 pos1 = transform.TransformPoint(NodeToLocalPos(i, j));
-                    Manager.instance.SetArray(pos1);
+                    Vector2 pos = transform.TransformPoint(NodeToLocalPos(i, j));
+                    Manager.instance.SetArray(pos);
                 }
             }
         }
@@ -185,8 +185,8 @@ public class Barn : MonoBehaviour
             {
                 // The barn's own cells are freed so they don't count as overlap while it is
                 // dragged.
-                Vector2 pos1 = transform.TransformPoint(NodeToLocalPos(i, j));
-                Manager.instance.RemoveArray(pos1);
+                Vector2 pos = transform.TransformPoint(NodeToLocalPos(i, j));
+                Manager.instance.RemoveArray(pos);
             }
         }
 
@@ -286,8 +286,8 @@ public class Barn : MonoBehaviour
             for (int j = 0; j < sizeZ; j++)
             {
                 // The footprint is marked at the confirmed position and mirror state.
-                Vector2 pos1 = transform.TransformPoint(NodeToLocalPos(i, j));
-                Manager.instance.SetArray(pos1);
+                Vector2 pos = transform.TransformPoint(NodeToLocalPos(i, j));
+                Manager.instance.SetArray(pos);
             }
         }
         if (!PlayerPrefs.HasKey("quay" + this.gameObject.name))
@@ -317,8 +317,8 @@ public class Barn : MonoBehaviour
             for (int j = 0; j < sizeZ; j++)
             {
 
-                Vector2 pos1 = transform.TransformPoint(NodeToLocalPos(i, j));
-                Manager.instance.SetArray(pos1);
+                Vector2 pos = transform.TransformPoint(NodeToLocalPos(i, j));
+                Manager.instance.SetArray(pos);
             }
         }
         SetOder();

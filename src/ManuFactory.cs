@@ -59,8 +59,8 @@ public class ManuFactory : MonoBehaviour {
             {
                 for (int z = 0; z < sizeZ; z++)
                 {
-                    Vector2 viTri = transform.TransformPoint(NodeToLocalPos(x, z));
-                    Manager.instance.SetArray(viTri);
+                    Vector2 pos = transform.TransformPoint(NodeToLocalPos(x, z));
+                    Manager.instance.SetArray(pos);
                 }
             }
         }
@@ -148,8 +148,8 @@ public class ManuFactory : MonoBehaviour {
         {
             for (int z = 0; z < sizeZ; z++)
             {
-                Vector2 viTri = transform.TransformPoint(NodeToLocalPos(x, z));
-                Manager.instance.RemoveArray(viTri);
+                Vector2 pos = transform.TransformPoint(NodeToLocalPos(x, z));
+                Manager.instance.RemoveArray(pos);
             }
         }
 
@@ -186,8 +186,8 @@ public class ManuFactory : MonoBehaviour {
         {
             for (int z = 0; z < sizeZ; z++)
             {
-                Vector2 viTri = transform.TransformPoint(NodeToLocalPos(x, z));
-                Manager.instance.SetArray(viTri);
+                Vector2 pos = transform.TransformPoint(NodeToLocalPos(x, z));
+                Manager.instance.SetArray(pos);
             }
         }
         // First confirm for a new building: set up its save keys, charge the price and workers,
@@ -245,8 +245,8 @@ public class ManuFactory : MonoBehaviour {
             {
                 for (int z = 0; z < sizeZ; z++)
                 {
-                    Vector2 viTri = transform.TransformPoint(NodeToLocalPos(x, z));
-                    Manager.instance.SetArray(viTri);
+                    Vector2 pos = transform.TransformPoint(NodeToLocalPos(x, z));
+                    Manager.instance.SetArray(pos);
                 }
             }
             SetOder();

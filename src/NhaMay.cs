@@ -53,8 +53,8 @@ public class NhaMay : MonoBehaviour
             {
                 for (int j = 0; j < sizeZ; j++)
                 {
-                    Vector2 vec = transform.TransformPoint(NodeToLocalPos(i, j));
-                    Manager.instance.SetArray(vec);
+                    Vector2 pos = transform.TransformPoint(NodeToLocalPos(i, j));
+                    Manager.instance.SetArray(pos);
                 }
             }
         }
@@ -433,8 +433,8 @@ public class NhaMay : MonoBehaviour
         {
             for (int j = 0; j < sizeZ; j++)
             {
-                Vector2 vec = transform.TransformPoint(NodeToLocalPos(i, j));
-                Manager.instance.RemoveArray(vec);
+                Vector2 pos = transform.TransformPoint(NodeToLocalPos(i, j));
+                Manager.instance.RemoveArray(pos);
             }
         }
     }
@@ -497,8 +497,8 @@ public class NhaMay : MonoBehaviour
         {
             for (int j = 0; j < sizeZ; j++)
             {
-                Vector2 vec = transform.TransformPoint(NodeToLocalPos(i, j));
-                Manager.instance.SetArray(vec);
+                Vector2 pos = transform.TransformPoint(NodeToLocalPos(i, j));
+                Manager.instance.SetArray(pos);
             }
         }
 
@@ -600,8 +600,8 @@ public class NhaMay : MonoBehaviour
                 {
                     for (int j = 0; j < sizeZ; j++)
                     {
-                        Vector2 vec = transform.TransformPoint(NodeToLocalPos(i, j));
-                        Manager.instance.SetArray(vec);
+                        Vector2 pos = transform.TransformPoint(NodeToLocalPos(i, j));
+                        Manager.instance.SetArray(pos);
                     }
                 }
 

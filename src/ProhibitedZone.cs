@@ -36,8 +36,8 @@ public class ProhibitedZone : MonoBehaviour
             {
                 // Each corner node is converted from local to world space, so the zone's transform
                 // moves, rotates and scales every blocked cell with it.
-                Vector2 posCheck = transform.TransformPoint(NodeToLocalPos(i, j));
-                Manager.instance.SetArray(posCheck);
+                Vector2 pos = transform.TransformPoint(NodeToLocalPos(i, j));
+                Manager.instance.SetArray(pos);
 
             }
         }
