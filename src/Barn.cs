@@ -94,12 +94,12 @@ public class Barn : MonoBehaviour
         if (checkDiChuyen)
         {
 
-            Vector3 posOld = transform.position;
-            Vector3 newpos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            transform.position = Manager.instance.posNew(newpos);
+            Vector3 oldPos = transform.position;
+            Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            transform.position = Manager.instance.posNew(mousePos);
             // The overlap check runs only when the snapped position changes, not on every drag
             // frame.
-            if (transform.position != posOld)
+            if (transform.position != oldPos)
             {
                 checkTrung();
             }

@@ -87,14 +87,14 @@ public class MainHouse : MonoBehaviour
     {     
         if (checkDiChuyen)
         {
-            Vector3 posold = transform.position;
-            Vector3 posnew1 = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector3 oldPos = transform.position;
+            Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
             // Manager.posNew snaps the raw pointer position to the grid. Overlap is rechecked only
             // when the snapped position really changes.
-            transform.position = Manager.instance.posNew(posnew1);
+            transform.position = Manager.instance.posNew(mousePos);
 
-            if (transform.position != posold) {
+            if (transform.position != oldPos) {
                 checkTrung(); }
         }
 

@@ -229,13 +229,13 @@ public class NhaMay : MonoBehaviour
     {
         if (checkDiChuyen)
         {
-            Vector3 me = transform.position;
-            Vector3 point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector3 oldPos = transform.position;
+            Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             // Snaps the pointer to the grid through Manager.posNew. The overlap check runs only
             // when the snapped cell actually changes.
-            Vector3 mePoint = Manager.instance.posNew(point);
-            transform.position = mePoint;
-            if(mePoint != me)
+            Vector3 newPos = Manager.instance.posNew(mousePos);
+            transform.position = newPos;
+            if(newPos != oldPos)
             {
                 checkTrung();
 

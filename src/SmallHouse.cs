@@ -93,15 +93,15 @@ public class SmallHouse : MonoBehaviour {
     }
     void OnMouseDrag() {
         if(checkDiChuyen) {
-            Vector3 posOld = transform.position;
+            Vector3 oldPos = transform.position;
 
-            Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            Vector3 pos1 = Manager.instance.posNew(pos);
-            transform.position = pos1;
+            Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector3 newPos = Manager.instance.posNew(mousePos);
+            transform.position = newPos;
 
             // The overlap test only runs when the snapped position actually changes, not on every
             // drag frame.
-            if(pos1 != posOld) {
+            if(newPos != oldPos) {
                 checkTrung();
             }
         }

@@ -113,13 +113,13 @@ public class VatTrangTri : MonoBehaviour
     {
         if (checkDiChuyen)
         {
-            Vector3 vt = transform.position;
-            Vector3 posMove = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            Vector3 vt2 = Manager.instance.posNew(posMove);
-            transform.position = vt2;
+            Vector3 oldPos = transform.position;
+            Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector3 newPos = Manager.instance.posNew(mousePos);
+            transform.position = newPos;
             // Overlap is rechecked only when the snapped cell actually changes, not on every drag
             // frame.
-            if (vt2 != vt)
+            if (newPos != oldPos)
             {
                 checkTrung();
             }
