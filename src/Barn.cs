@@ -447,25 +447,25 @@ public class Barn : MonoBehaviour
     }
     public void SetOder()
     {
-        Vector3 v = transform.GetChild(1).position;
+        Vector3 pos = transform.GetChild(1).position;
         // A lower y draws in front. For example, y = 2.5 gives (40 - 2.5) * 100 = 3750.
-        transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - v.y) * 100);
+        transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - pos.y) * 100);
         transform.GetChild(1).GetComponent<SpriteRenderer>().sortingLayerName = "Default";
     }
     public void SetOderBuild()
     {
-        Vector3 v = transform.GetChild(1).position;
+        Vector3 pos = transform.GetChild(1).position;
         for (int i = 0; i < transform.GetChild(2).childCount; i++)
         {
             // Children named "4" keep their own sorting order.
             if (transform.GetChild(2).GetChild(i).name != "4")
             {
-                transform.GetChild(2).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - v.y) * 100);
+                transform.GetChild(2).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - pos.y) * 100);
             }
         }
         for (int i = 0; i < transform.GetChild(3).childCount; i++)
         {
-            transform.GetChild(3).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - v.y) * 100);
+            transform.GetChild(3).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - pos.y) * 100);
         }
     }
 }

@@ -369,10 +369,10 @@ public class MainHouse : MonoBehaviour
 
     public void setOder()
     {
-        Vector3 ppp = transform.GetChild(1).position;
+        Vector3 pos = transform.GetChild(1).position;
         // Lower sprites draw in front. For example, y = 10 gives order (40 - 10) × 100 = 3000. A y
         // above 40 gives a negative order.
-        transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40-ppp.y) * 100);
+        transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40-pos.y) * 100);
         transform.GetChild(1).GetComponent<SpriteRenderer>().sortingLayerName = "Default";
     }
 

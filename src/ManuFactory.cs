@@ -470,24 +470,24 @@ public class ManuFactory : MonoBehaviour {
     }
     public void SetOder()
     {
-        Vector3 Position = transform.GetChild(1).position;
+        Vector3 pos = transform.GetChild(1).position;
         // Lower buildings get a higher sorting order so they draw in front. For example, y = 2.5
         // gives (40 - 2.5) * 100 = 3750. This assumes y stays below 40.
-        transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - Position.y) * 100);
+        transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - pos.y) * 100);
         transform.GetChild(1).GetComponent<SpriteRenderer>().sortingLayerName = "Default";
     }
     public void SetOderBuild()
     {
-        Vector3 Position = transform.GetChild(1).position;
+        Vector3 pos = transform.GetChild(1).position;
         for (int i = 0; i < transform.GetChild(2).childCount; i++)
         {
             // A child named "4" keeps its own sorting order.
             if (transform.GetChild(2).GetChild(i).name != "4")
-                transform.GetChild(2).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - Position.y) * 100);
+                transform.GetChild(2).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - pos.y) * 100);
         }
         for (int i = 0; i < transform.GetChild(3).childCount; i++)
         {
-            transform.GetChild(3).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - Position.y) * 100);
+            transform.GetChild(3).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - pos.y) * 100);
         }
     }
     public void checkUsd(bool check)

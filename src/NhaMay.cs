@@ -962,36 +962,36 @@ public class NhaMay : MonoBehaviour
 
     public void SetOder()
     {
-        Vector3 vt = transform.GetChild(1).position;
+        Vector3 pos = transform.GetChild(1).position;
         // Depth sorting: lower screen y draws in front. Example: y=2.5 gives (40−2.5)·100=3750.
         // This assumes y stays below 40 to keep the order positive.
-        transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - vt.y) * 100);
+        transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - pos.y) * 100);
         // đèn đang sản xuất
         if (transform.GetChild(1).GetChild(0).GetComponent<SpriteRenderer>() != null)
         {
             // The production light draws one step above the building so it is never hidden behind
             // it.
-            transform.GetChild(1).GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - vt.y) * 100) + 1;
+            transform.GetChild(1).GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - pos.y) * 100) + 1;
         }
         transform.GetChild(1).GetComponent<SpriteRenderer>().sortingLayerName = "Default";
     }
 
     public void SetOderBuild()
     {
-        Vector3 vt = transform.GetChild(1).position;
+        Vector3 pos = transform.GetChild(1).position;
 
         for (int i = 0; i < transform.GetChild(2).childCount; i++)
         {
             // The child named "4" keeps its own sorting order and is skipped.
             if(transform.GetChild(2).GetChild(i).name != "4")
             {
-                transform.GetChild(2).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - vt.y) * 100);
+                transform.GetChild(2).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - pos.y) * 100);
             }    
         }
 
         for (int i = 0; i < transform.GetChild(3).childCount; i++)
         {
-            transform.GetChild(3).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - vt.y) * 100);
+            transform.GetChild(3).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - pos.y) * 100);
         }
     }
 }

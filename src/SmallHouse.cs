@@ -455,23 +455,23 @@ public class SmallHouse : MonoBehaviour {
     }
 
     public void SetOder() {
-        Vector3 point = transform.GetChild(1).position;
+        Vector3 pos = transform.GetChild(1).position;
         // Lower sprites draw on top. At y = 2 the order is (40 − 2)·100 = 3800. A y above about
         // 367 would overflow Unity's 16-bit sortingOrder.
-        transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - point.y) * 100);
+        transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - pos.y) * 100);
         transform.GetChild(1).GetComponent<SpriteRenderer>().sortingLayerName = "Default";
     }
     public void SetOderBuild() {
-        Vector3 point = transform.GetChild(1).position;
+        Vector3 pos = transform.GetChild(1).position;
         for(int i = 0; i < transform.GetChild(2).childCount; i++) {
             // Children named "4" keep their own order, so they stay in front of the construction
             // sprites.
             if(transform.GetChild(2).GetChild(i).name != "4") {
-                transform.GetChild(2).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - point.y) * 100);
+                transform.GetChild(2).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - pos.y) * 100);
             }
         }
         for(int i = 0; i < transform.GetChild(3).childCount; i++) {
-            transform.GetChild(3).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - point.y) * 100);
+            transform.GetChild(3).GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = Mathf.RoundToInt((40 - pos.y) * 100);
         }
     }
 }
