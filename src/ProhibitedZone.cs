@@ -55,17 +55,17 @@ public class ProhibitedZone : MonoBehaviour
             for (int i = 0; i <= sizeX; i++)
             {
                 //tọa độ local của điểm đầu dòng
-                Vector3 startPoint = NodeToLocalPos(i, 0);
+                Vector3 start = NodeToLocalPos(i, 0);
                 //tọa độ local của điểm cuối dòng
-                Vector3 endPoint = NodeToLocalPos(i, sizeZ);
-                Gizmos.DrawLine(transform.TransformPoint(startPoint), transform.TransformPoint(endPoint));
+                Vector3 end = NodeToLocalPos(i, sizeZ);
+                Gizmos.DrawLine(transform.TransformPoint(start), transform.TransformPoint(end));
             }
 
             for (int i = 0; i <= sizeZ; i++)
             {
-                Vector3 startPoint = NodeToLocalPos(0, i);
-                Vector3 endPoint = NodeToLocalPos(sizeX, i);
-                Gizmos.DrawLine(transform.TransformPoint(startPoint), transform.TransformPoint(endPoint));
+                Vector3 start = NodeToLocalPos(0, i);
+                Vector3 end = NodeToLocalPos(sizeX, i);
+                Gizmos.DrawLine(transform.TransformPoint(start), transform.TransformPoint(end));
             }
         }
     }

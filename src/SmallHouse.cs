@@ -327,14 +327,14 @@ public class SmallHouse : MonoBehaviour {
             Gizmos.color = gizmosColor;
 
             for(int x = 0; x <= sizeX; x++) {
-                Vector3 a = NodeToLocalPos(x, 0);
-                Vector3 b = NodeToLocalPos(x, sizeZ);
-                Gizmos.DrawLine(transform.TransformPoint(a), transform.TransformPoint(b));
+                Vector3 start = NodeToLocalPos(x, 0);
+                Vector3 end = NodeToLocalPos(x, sizeZ);
+                Gizmos.DrawLine(transform.TransformPoint(start), transform.TransformPoint(end));
             }
             for(int z = 0; z <= sizeZ; z++) {
-                Vector3 a = NodeToLocalPos(0, z);
-                Vector3 b = NodeToLocalPos(sizeX, z);
-                Gizmos.DrawLine(transform.TransformPoint(a), transform.TransformPoint(b));
+                Vector3 start = NodeToLocalPos(0, z);
+                Vector3 end = NodeToLocalPos(sizeX, z);
+                Gizmos.DrawLine(transform.TransformPoint(start), transform.TransformPoint(end));
             }
         }
     }

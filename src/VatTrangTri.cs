@@ -368,21 +368,21 @@ public class VatTrangTri : MonoBehaviour
             for (int x = 0; x <= sizeX; x++)
             {
                 // Convert cell position to isometric space
-                Vector3 startPos = NodeToLocalPos(x, 0);
-                Vector3 endPos = NodeToLocalPos(x, sizeZ);
+                Vector3 start = NodeToLocalPos(x, 0);
+                Vector3 end = NodeToLocalPos(x, sizeZ);
 
                 // Convert the position in local space to world space as
                 // Gizmos is drawn in world space
-                Gizmos.DrawLine(transform.TransformPoint(startPos), transform.TransformPoint(endPos));
+                Gizmos.DrawLine(transform.TransformPoint(start), transform.TransformPoint(end));
             }
 
             // Same here
             for (int z = 0; z <= sizeZ; z++)
             {
-                Vector2 startPos = NodeToLocalPos(0, z);
-                Vector2 endPos = NodeToLocalPos(sizeX, z);
+                Vector2 start = NodeToLocalPos(0, z);
+                Vector2 end = NodeToLocalPos(sizeX, z);
 
-                Gizmos.DrawLine(transform.TransformPoint(startPos), transform.TransformPoint(endPos));
+                Gizmos.DrawLine(transform.TransformPoint(start), transform.TransformPoint(end));
             }
         }
     }
