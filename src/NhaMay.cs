@@ -67,13 +67,13 @@ public class NhaMay : MonoBehaviour
     {
         // Elapsed seconds since the last tick saved by sx(), built from the days since 1 January
         // 2000 plus time of day, so a save made in late December still counts in January.
-        int time = (System.DateTime.Now - new System.DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + System.DateTime.Now.Hour * 60 * 60 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second - PlayerPrefs.GetInt("timethoat" + gameObject.name);
-        int a = PlayerPrefs.GetInt("time1" + gameObject.name);
-        int b = PlayerPrefs.GetInt("dangsanxuat" + gameObject.name); // đang sản xuất
-        // c is the total remaining queue time. Slot 1 contributes its saved countdown time1, and
-        // every later slot its saved time (timesanxuat less the level reduction). Example: time1=30
-        // with two more items of 60 and 90 gives c=180.
-        int c = 0; // tổng thời gian đang sx
+        int hieu = (System.DateTime.Now - new System.DateTime(2000, 1, 1)).Days * 24 * 60 * 60 + System.DateTime.Now.Hour * 60 * 60 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second - PlayerPrefs.GetInt("timethoat" + gameObject.name);
+        int time1 = PlayerPrefs.GetInt("time1" + gameObject.name);
+        int sldangsanxuat = PlayerPrefs.GetInt("dangsanxuat" + gameObject.name); // đang sản xuất
+        // tongthoigian is the total remaining queue time. Slot 1 contributes its saved countdown
+        // time1, and every later slot its saved time (timesanxuat less the level reduction).
+        // Example: time1=30 with two more items of 60 and 90 gives tongthoigian=180.
+        int tongthoigian = 0; // tổng thời gian đang sx
         // Holds the per-slot durations in queue order, so that the partial-catch-up branch can
         // walk them cumulatively.
         System.Collections.ArrayList mangthoigiansx = new System.Collections.ArrayList();
@@ -81,13 +81,13 @@ public class NhaMay : MonoBehaviour
         {
             if(i == 1)
             {
-                c += a;
-                mangthoigiansx.Add(a);
+                tongthoigian += time1;
+                mangthoigiansx.Add(time1);
             }
             else
             {
                 mangthoigiansx.Add(PlayerPrefs.GetInt("time" + i + gameObject.name));
-                c += PlayerPrefs.GetInt("time" + i + gameObject.name);
+                tongthoigian += PlayerPrefs.GetInt("time" + i + gameObject.name);
             }    
         }    
 
@@ -100,17 +100,17 @@ public class NhaMay : MonoBehaviour
             transform.GetChild(1).GetChild(0).gameObject.SetActive(false);
         }
 
-        // Branch order matters. When everything queued has finished, c covers the whole queue.
-        // When time < a, only the first item's remaining time is being waited on. The last branch
-        // handles a partly drained queue of two or more items.
-        if(time >= c)
+        // Branch order matters. When everything queued has finished, hieu covers tongthoigian.
+        // When hieu < time1, only the first item's remaining time is being waited on. The last
+        // branch handles a partly drained queue of two or more items.
+        if(hieu >= tongthoigian)
         {
             // đã sx xong hết
             {
                 // The first catch-up after a full offline run moves each queued item into the
                 // finished list. It bumps the "hoanthanh" counter before writing
                 // "idhoanthanh"/"soluonghoanthanh", so the keys are 1-based.
-                for (int i = 1; i <= b; i++)
+                for (int i = 1; i <= sldangsanxuat; i++)
                 {
                     idsanpham = PlayerPrefs.GetInt("idtrongnhamay" + i + gameObject.name);
                     PlayerPrefs.SetInt("hoanthanh" + gameObject.name, PlayerPrefs.GetInt("hoanthanh" + gameObject.name) + 1);
@@ -125,37 +125,37 @@ public class NhaMay : MonoBehaviour
                     // mission sản xuất
                     DialogMission.instance.checknvSanXuat(Manager.instance.ct.data[idcongtrinh].vp[idsanpham].idvatpham, Manager.instance.ct.data[idcongtrinh].vp[idsanpham].sanluong);
                     // Each item decrements "dangsanxuat", so after the loop the queue count is 0,
-                    // while b still holds the original count.
+                    // while sldangsanxuat still holds the original count.
                     PlayerPrefs.SetInt("dangsanxuat" + gameObject.name, PlayerPrefs.GetInt("dangsanxuat" + gameObject.name) - 1);
                 }
             }    
             // đang sx vẫn = 0  
         }
-        else if(time < a)
+        else if(hieu < time1)
         {
             transform.GetChild(1).GetChild(0).gameObject.SetActive(true);
             // The first item is still running, so the countdown resumes from its remaining time.
-            // Example: a=30 with 12 seconds offline leaves 18.
-            this.time = a - time;
+            // Example: time1=30 with 12 seconds offline leaves 18.
+            this.time = time1 - hieu;
             PlayerPrefs.SetInt("time1" + gameObject.name, this.time);
             idsanpham = PlayerPrefs.GetInt("idtrongnhamay1" + gameObject.name);
             StartCoroutine(sx());
         }
 
         // đang sx sanxuat1, vẫn 1
-        else if(time >= a && time < c && b >= 2)
+        else if(hieu >= time1 && hieu < tongthoigian && sldangsanxuat >= 2)
         {
-            // t accumulates slot durations in order. z is the new, compacted index for the items
-            // that are not yet done.
-            int t = 0, z = 0;
+            // thoigianxong accumulates slot durations in order. stt is the new, compacted index
+            // for the items that are not yet done.
+            int thoigianxong = 0, stt = 0;
 
-            for(int i = 1; i <= b; i++)
+            for(int i = 1; i <= sldangsanxuat; i++)
             {
-                t += (int)mangthoigiansx[i - 1];
+                thoigianxong += (int)mangthoigiansx[i - 1];
                 // A slot whose cumulative end time is below the elapsed time finished offline.
-                // Example: durations 30,60,90 with time=100 means slot 1 (t=30) and slot 2 (t=90)
-                // are done, and slot 3 (t=180) is not.
-                if(t < time)
+                // Example: durations 30,60,90 with hieu=100 means slot 1 (thoigianxong=30) and
+                // slot 2 (90) are done, and slot 3 (180) is not.
+                if(thoigianxong < hieu)
                 {
                     idsanpham = PlayerPrefs.GetInt("idtrongnhamay" + i + gameObject.name);
 
@@ -174,15 +174,15 @@ public class NhaMay : MonoBehaviour
                 }
                 else
                 {
-                    z++;
+                    stt++;
                     // Unfinished items are shifted down to start at slot 1, which keeps the queue
                     // compact for sx(), since sx() always reads slot 1 next.
-                    PlayerPrefs.SetInt("idtrongnhamay" + z + gameObject.name, PlayerPrefs.GetInt("idtrongnhamay" + i + gameObject.name));
-                    PlayerPrefs.SetInt("time" + z + gameObject.name, (int)mangthoigiansx[i - 1]);
-                    if(z == 1)
+                    PlayerPrefs.SetInt("idtrongnhamay" + stt + gameObject.name, PlayerPrefs.GetInt("idtrongnhamay" + i + gameObject.name));
+                    PlayerPrefs.SetInt("time" + stt + gameObject.name, (int)mangthoigiansx[i - 1]);
+                    if(stt == 1)
                     {
-                        // What is left of the running slot: its cumulative end t minus elapsed.
-                        this.time = t - time;
+                        // What is left of the running slot: its cumulative end minus elapsed.
+                        this.time = thoigianxong - hieu;
                         PlayerPrefs.SetInt("time1" + gameObject.name, this.time);
                         idsanpham = PlayerPrefs.GetInt("idtrongnhamay" + i + gameObject.name);
 
