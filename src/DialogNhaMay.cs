@@ -140,9 +140,9 @@ public class DialogNhaMay : MonoBehaviour
     }
 
     /// <summary>
-    /// Ingredient info panel for product j. Up to four ingredient rows are shown.
+    /// Ingredient info panel for product idchon. Up to four ingredient rows are shown.
     /// </summary>
-    public void ShowThongTin(int j)
+    public void ShowThongTin(int idchon)
     {
         transform.GetChild(3).gameObject.SetActive(true);
         for (int i = 0; i < 4; i++)
@@ -151,28 +151,28 @@ public class DialogNhaMay : MonoBehaviour
         }
         if (Application.systemLanguage == SystemLanguage.Vietnamese)
         {
-            txtTen.text = Manager.instance.ct.data[idNhaMay].vp[j].tenvp;
+            txtTen.text = Manager.instance.ct.data[idNhaMay].vp[idchon].tenvp;
         }
         else if (Application.systemLanguage == SystemLanguage.Indonesian)
         {
-            txtTen.text = Manager.instance.ct.data[idNhaMay].vp[j].tenvpindo;
+            txtTen.text = Manager.instance.ct.data[idNhaMay].vp[idchon].tenvpindo;
         }
         else
         {
-            txtTen.text = Manager.instance.ct.data[idNhaMay].vp[j].namevp;
+            txtTen.text = Manager.instance.ct.data[idNhaMay].vp[idchon].namevp;
         }
         
         // Every factory level takes 10 s off the base time. For example, a base of 300 s at level
         // 3 gives 300 - 20 = 280 s, shown as "4 m.40 s.".
-        txtTTTime.text = (Manager.instance.ct.data[idNhaMay].vp[j].timesanxuat - (PlayerPrefs.GetInt("level" + tenNhaMay) - 1) * 10) / 60 + " m." + (Manager.instance.ct.data[idNhaMay].vp[j].timesanxuat - (PlayerPrefs.GetInt("level" + tenNhaMay) - 1) * 10) % 60 + " s.";
-        txtCapMo.text = Manager.instance.ct.data[idNhaMay].vp[j].capmo.ToString();
+        txtTTTime.text = (Manager.instance.ct.data[idNhaMay].vp[idchon].timesanxuat - (PlayerPrefs.GetInt("level" + tenNhaMay) - 1) * 10) / 60 + " m." + (Manager.instance.ct.data[idNhaMay].vp[idchon].timesanxuat - (PlayerPrefs.GetInt("level" + tenNhaMay) - 1) * 10) % 60 + " s.";
+        txtCapMo.text = Manager.instance.ct.data[idNhaMay].vp[idchon].capmo.ToString();
         // A product with more than four ingredients overruns mangNl.
-        for (int i = 0; i < Manager.instance.ct.data[idNhaMay].vp[j].nl.Length; i++)
+        for (int i = 0; i < Manager.instance.ct.data[idNhaMay].vp[idchon].nl.Length; i++)
         {
             mangNl[i].SetActive(true);
-            int loai = Manager.instance.ct.data[idNhaMay].vp[j].nl[i].id;
-            int sl = Manager.instance.ct.data[idNhaMay].vp[j].nl[i].sl;
-            switch (Manager.instance.ct.data[idNhaMay].vp[j].nl[i].loai.ToString())
+            int loai = Manager.instance.ct.data[idNhaMay].vp[idchon].nl[i].id;
+            int sl = Manager.instance.ct.data[idNhaMay].vp[idchon].nl[i].sl;
+            switch (Manager.instance.ct.data[idNhaMay].vp[idchon].nl[i].loai.ToString())
             {
                 case "nongsan":
                     mangNl[i].GetComponent<Image>().sprite = Manager.instance.ns.data[loai].iconsanpham;
@@ -203,46 +203,46 @@ public class DialogNhaMay : MonoBehaviour
     /// Selecting a product fills txtTen and txtName, shows its icon in the next free queue slot and
     /// recounts enough-held ingredients into dem.
     /// </summary>
-    public void btnChonSanPham(int j)
+    public void btnChonSanPham(int idchon)
     {
         // Tutorial step 37 points the hand at the produce button.
         if (PlayerPrefs.GetInt("huongdan") == 37)
         {
             Manager.instance.SinhBanTayCanvas(GameObject.Find("btnSanXuatVatPham").transform);
         }
-        if (Manager.instance.ct.data[idNhaMay].vp[j].capmo <= PlayerPrefs.GetInt("level"))
+        if (Manager.instance.ct.data[idNhaMay].vp[idchon].capmo <= PlayerPrefs.GetInt("level"))
         {
-            idtrongNM = j;
+            idtrongNM = idchon;
             transform.GetChild(3).gameObject.SetActive(false);
             txtName.transform.localScale = Vector3.one;
             check = true;
             if (Application.systemLanguage == SystemLanguage.Vietnamese)
             {
-                txtTen.text = Manager.instance.ct.data[idNhaMay].vp[j].tenvp;
-                txtName.text = Manager.instance.ct.data[idNhaMay].vp[j].tenvp;
+                txtTen.text = Manager.instance.ct.data[idNhaMay].vp[idchon].tenvp;
+                txtName.text = Manager.instance.ct.data[idNhaMay].vp[idchon].tenvp;
             }
             else if (Application.systemLanguage == SystemLanguage.Indonesian)
             {
-                txtTen.text = Manager.instance.ct.data[idNhaMay].vp[j].tenvpindo;
-                txtName.text = Manager.instance.ct.data[idNhaMay].vp[j].tenvpindo;
+                txtTen.text = Manager.instance.ct.data[idNhaMay].vp[idchon].tenvpindo;
+                txtName.text = Manager.instance.ct.data[idNhaMay].vp[idchon].tenvpindo;
             }
             else
             {
-                txtTen.text = Manager.instance.ct.data[idNhaMay].vp[j].namevp;
-                txtName.text = Manager.instance.ct.data[idNhaMay].vp[j].namevp;
+                txtTen.text = Manager.instance.ct.data[idNhaMay].vp[idchon].namevp;
+                txtName.text = Manager.instance.ct.data[idNhaMay].vp[idchon].namevp;
             }
             // Slots run 0-2, so with three jobs queued there is no slot to preview.
             if (PlayerPrefs.GetInt("dangsanxuat" + tenNhaMay) < 3)
             {
                 listSx.transform.GetChild(PlayerPrefs.GetInt("dangsanxuat" + tenNhaMay)).transform.GetChild(0).localScale = Vector3.one;
-                listSx.transform.GetChild(PlayerPrefs.GetInt("dangsanxuat" + tenNhaMay)).transform.GetChild(0).GetComponent<Image>().sprite = Manager.instance.ct.data[idNhaMay].vp[j].iconLock;
+                listSx.transform.GetChild(PlayerPrefs.GetInt("dangsanxuat" + tenNhaMay)).transform.GetChild(0).GetComponent<Image>().sprite = Manager.instance.ct.data[idNhaMay].vp[idchon].iconLock;
             }
             dem = 0;
-            for (int i = 0; i < Manager.instance.ct.data[idNhaMay].vp[j].nl.Length; i++)
+            for (int i = 0; i < Manager.instance.ct.data[idNhaMay].vp[idchon].nl.Length; i++)
             {
-                int loai = Manager.instance.ct.data[idNhaMay].vp[j].nl[i].id;
-                int sl = Manager.instance.ct.data[idNhaMay].vp[j].nl[i].sl;
-                switch (Manager.instance.ct.data[idNhaMay].vp[j].nl[i].loai.ToString())
+                int loai = Manager.instance.ct.data[idNhaMay].vp[idchon].nl[i].id;
+                int sl = Manager.instance.ct.data[idNhaMay].vp[idchon].nl[i].sl;
+                switch (Manager.instance.ct.data[idNhaMay].vp[idchon].nl[i].loai.ToString())
                 {
                     case "nongsan":
                         if (sl > PlayerPrefs.GetInt("slnongsan" + loai))

@@ -887,9 +887,9 @@ public class NhaMay : MonoBehaviour
         }
     }
 
-    public void sanxuat(int idvatpham)
+    public void sanxuat(int idtrongNM)
     {
-        idsanpham = idvatpham;
+        idsanpham = idtrongNM;
         transform.GetChild(1).GetChild(0).gameObject.SetActive(true);
         StartCoroutine(sx());
         transform.GetChild(6).gameObject.SetActive(false);
