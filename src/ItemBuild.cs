@@ -463,39 +463,39 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 								// was used.
 								if(PlayerPrefs.GetInt("energy")>=5)
 								{
-									GameObject o=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-2),Quaternion.identity);
+									GameObject congtrinh=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-2),Quaternion.identity);
 									// The name is the type prefix, then the id, then the count
 									// from "slcongtrinh"+id. With id 2 and a count of 0 this gives
 									// "congtrinh20", the name the tutorial looks up later.
-									o.name="congtrinh"+id+PlayerPrefs.GetInt("slcongtrinh"+id);
-									o.SendMessage("BeginMove");
-									o.SendMessage("checkTrung");
-									o.SendMessage("checkUsd",false);
+									congtrinh.name="congtrinh"+id+PlayerPrefs.GetInt("slcongtrinh"+id);
+									congtrinh.SendMessage("BeginMove");
+									congtrinh.SendMessage("checkTrung");
+									congtrinh.SendMessage("checkUsd",false);
 								}else{
 									Manager.instance.ThongBaoCanvas("Không đủ năng lượng!","Not enough energy!","Tidak cukup energi!");
 								}
 							}else
 							{
-								GameObject o=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-2),Quaternion.identity);
-								o.name="congtrinh"+id+PlayerPrefs.GetInt("slcongtrinh"+id);
-								o.SendMessage("BeginMove");
-								o.SendMessage("checkTrung");
-								o.SendMessage("checkUsd",false);
+								GameObject congtrinh=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-2),Quaternion.identity);
+								congtrinh.name="congtrinh"+id+PlayerPrefs.GetInt("slcongtrinh"+id);
+								congtrinh.SendMessage("BeginMove");
+								congtrinh.SendMessage("checkTrung");
+								congtrinh.SendMessage("checkUsd",false);
 							}
 							break;
 						case Loai.Chuong:
-							GameObject o1=(GameObject) Instantiate(Manager.instance.vn.data[id].chuong,new Vector3(pos.x,pos.y,-2),Quaternion.identity);
-							o1.name="chuong"+id+PlayerPrefs.GetInt("slchuong"+id);
-							o1.SendMessage("BeginMove");
-							o1.SendMessage("checkTrung");
-							o1.SendMessage("checkUsd",false);
+							GameObject chuong=(GameObject) Instantiate(Manager.instance.vn.data[id].chuong,new Vector3(pos.x,pos.y,-2),Quaternion.identity);
+							chuong.name="chuong"+id+PlayerPrefs.GetInt("slchuong"+id);
+							chuong.SendMessage("BeginMove");
+							chuong.SendMessage("checkTrung");
+							chuong.SendMessage("checkUsd",false);
 							break;
 						case Loai.CayLauNam:
-							GameObject o2=(GameObject) Instantiate(Manager.instance.cln.data[id].vuon,new Vector3(pos.x,pos.y,-2),Quaternion.identity);
-							o2.name="caylaunam"+id+PlayerPrefs.GetInt("slcaylaunam"+id);
-							o2.SendMessage("BeginMove");
-							o2.SendMessage("checkTrung");
-							o2.SendMessage("checkUsd",false);
+							GameObject caylaunam=(GameObject) Instantiate(Manager.instance.cln.data[id].vuon,new Vector3(pos.x,pos.y,-2),Quaternion.identity);
+							caylaunam.name="caylaunam"+id+PlayerPrefs.GetInt("slcaylaunam"+id);
+							caylaunam.SendMessage("BeginMove");
+							caylaunam.SendMessage("checkTrung");
+							caylaunam.SendMessage("checkUsd",false);
 							break;
 						default:
 							break;
@@ -529,36 +529,36 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 							if(id==1){
 								if(PlayerPrefs.GetInt("energy")>=5)
 								{
-									GameObject o=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
-									o.name="congtrinh"+id+PlayerPrefs.GetInt("slcongtrinh"+id);
-									o.SendMessage("BeginMove");
-									o.SendMessage("checkTrung");
-									o.SendMessage("checkUsd",true);
+									GameObject congtrinh=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
+									congtrinh.name="congtrinh"+id+PlayerPrefs.GetInt("slcongtrinh"+id);
+									congtrinh.SendMessage("BeginMove");
+									congtrinh.SendMessage("checkTrung");
+									congtrinh.SendMessage("checkUsd",true);
 								}else{
 									Manager.instance.ThongBaoCanvas("Không đủ năng lượng!","Not enough energy!","Tidak cukup energi!");
 								}
 							}else
 							{
-								GameObject o=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
-								o.name="congtrinh"+id+PlayerPrefs.GetInt("slcongtrinh"+id);
-								o.SendMessage("BeginMove");
-								o.SendMessage("checkTrung");
-								o.SendMessage("checkUsd",true);
+								GameObject congtrinh=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
+								congtrinh.name="congtrinh"+id+PlayerPrefs.GetInt("slcongtrinh"+id);
+								congtrinh.SendMessage("BeginMove");
+								congtrinh.SendMessage("checkTrung");
+								congtrinh.SendMessage("checkUsd",true);
 							}
 							break;
 						case Loai.Chuong:
-							GameObject o1=(GameObject) Instantiate(Manager.instance.vn.data[id].chuong,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
-							o1.name="chuong"+id+PlayerPrefs.GetInt("slchuong"+id);
-							o1.SendMessage("BeginMove");
-							o1.SendMessage("checkTrung");
-							o1.SendMessage("checkUsd",true);
+							GameObject chuong=(GameObject) Instantiate(Manager.instance.vn.data[id].chuong,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
+							chuong.name="chuong"+id+PlayerPrefs.GetInt("slchuong"+id);
+							chuong.SendMessage("BeginMove");
+							chuong.SendMessage("checkTrung");
+							chuong.SendMessage("checkUsd",true);
 							break;
 						case Loai.CayLauNam:
-							GameObject o2=(GameObject) Instantiate(Manager.instance.cln.data[id].vuon,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
-							o2.name="caylaunam"+id+PlayerPrefs.GetInt("slcaylaunam"+id);
-							o2.SendMessage("BeginMove");
-							o2.SendMessage("checkTrung");
-							o2.SendMessage("checkUsd",true);
+							GameObject caylaunam=(GameObject) Instantiate(Manager.instance.cln.data[id].vuon,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
+							caylaunam.name="caylaunam"+id+PlayerPrefs.GetInt("slcaylaunam"+id);
+							caylaunam.SendMessage("BeginMove");
+							caylaunam.SendMessage("checkTrung");
+							caylaunam.SendMessage("checkUsd",true);
 							break;
 						default:
 							break;
@@ -573,11 +573,11 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 								if(PlayerPrefs.GetInt("huongdan")==18){
 									if(PlayerPrefs.GetInt("energy")>=5)
 									{
-										GameObject o=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
-										o.name="congtrinh"+id+PlayerPrefs.GetInt("slcongtrinh"+id);
-										o.SendMessage("BeginMove");
-										o.SendMessage("checkTrung");
-										o.SendMessage("checkUsd",true);
+										GameObject congtrinh=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
+										congtrinh.name="congtrinh"+id+PlayerPrefs.GetInt("slcongtrinh"+id);
+										congtrinh.SendMessage("BeginMove");
+										congtrinh.SendMessage("checkTrung");
+										congtrinh.SendMessage("checkUsd",true);
 									}else{
 										Manager.instance.ThongBaoCanvas("Không đủ năng lượng!","Not enough energy!","Tidak cukup energi!");
 									}
@@ -588,11 +588,11 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 							}else
 							{
 								if(PlayerPrefs.GetInt("huongdan")==4 || PlayerPrefs.GetInt("huongdan")==34){
-									GameObject o=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
-									o.name="congtrinh"+id+PlayerPrefs.GetInt("slcongtrinh"+id);
-									o.SendMessage("BeginMove");
-									o.SendMessage("checkTrung");
-									o.SendMessage("checkUsd",true);
+									GameObject congtrinh=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
+									congtrinh.name="congtrinh"+id+PlayerPrefs.GetInt("slcongtrinh"+id);
+									congtrinh.SendMessage("BeginMove");
+									congtrinh.SendMessage("checkTrung");
+									congtrinh.SendMessage("checkUsd",true);
 									if(PlayerPrefs.GetInt("huongdan")==4){
 						                Manager.instance.SinhBanTayCanvas(GameObject.Find("DialogDiChuyen/btnYes").transform);
 									}
@@ -606,11 +606,11 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 							}
 							break;
 						case Loai.Chuong:
-							GameObject o1=(GameObject) Instantiate(Manager.instance.vn.data[id].chuong,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
-							o1.name="chuong"+id+PlayerPrefs.GetInt("slchuong"+id);
-							o1.SendMessage("BeginMove");
-							o1.SendMessage("checkTrung");
-							o1.SendMessage("checkUsd",true);
+							GameObject chuong=(GameObject) Instantiate(Manager.instance.vn.data[id].chuong,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
+							chuong.name="chuong"+id+PlayerPrefs.GetInt("slchuong"+id);
+							chuong.SendMessage("BeginMove");
+							chuong.SendMessage("checkTrung");
+							chuong.SendMessage("checkUsd",true);
 							if(PlayerPrefs.GetInt("huongdan")==28){
 								// Likewise, this expects "chuong00", which means Chuong id 0 with
 								// a stored count of 0.
@@ -618,11 +618,11 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 							}
 							break;
 						case Loai.CayLauNam:
-							GameObject o2=(GameObject) Instantiate(Manager.instance.cln.data[id].vuon,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
-							o2.name="caylaunam"+id+PlayerPrefs.GetInt("slcaylaunam"+id);
-							o2.SendMessage("BeginMove");
-							o2.SendMessage("checkTrung");
-							o2.SendMessage("checkUsd",true);
+							GameObject caylaunam=(GameObject) Instantiate(Manager.instance.cln.data[id].vuon,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
+							caylaunam.name="caylaunam"+id+PlayerPrefs.GetInt("slcaylaunam"+id);
+							caylaunam.SendMessage("BeginMove");
+							caylaunam.SendMessage("checkTrung");
+							caylaunam.SendMessage("checkUsd",true);
 							break;
 						default:
 							break;

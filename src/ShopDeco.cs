@@ -137,13 +137,13 @@ public class ShopDeco : MonoBehaviour
                 // changed here; checkUsd receives false for coin purchases and true for USD
                 // purchases.
                 Vector3 vitriCamera = GameObject.Find("Main Camera").transform.position;
-                GameObject a = Instantiate(Manager.instance.tt.data[idTrangTri].trangtri, new Vector3(vitriCamera.x, vitriCamera.y, -4f), Quaternion.identity);
+                GameObject trangtri = Instantiate(Manager.instance.tt.data[idTrangTri].trangtri, new Vector3(vitriCamera.x, vitriCamera.y, -4f), Quaternion.identity);
                 // The name joins the id with the current per-id count, e.g. id 3 with count 2
                 // gives "trangtri32", so different ids and counts can produce the same name.
-                a.name = "trangtri" + idTrangTri + PlayerPrefs.GetInt("sltrangtri" + idTrangTri);
-                a.SendMessage("BeginMove");
-                a.SendMessage("checkTrung");
-                a.SendMessage("checkUsd", false);
+                trangtri.name = "trangtri" + idTrangTri + PlayerPrefs.GetInt("sltrangtri" + idTrangTri);
+                trangtri.SendMessage("BeginMove");
+                trangtri.SendMessage("checkTrung");
+                trangtri.SendMessage("checkUsd", false);
                 // Totals are shown before any payment made by the spawned object, so they can lag
                 // until the next refresh.
                 showTien();
@@ -168,11 +168,11 @@ public class ShopDeco : MonoBehaviour
             if (PlayerPrefs.GetInt("usd") >= usd)
             {
                 Vector3 vitriCamera = GameObject.Find("Main Camera").transform.position;
-                GameObject a = Instantiate(Manager.instance.tt.data[idTrangTri].trangtri, new Vector3(vitriCamera.x, vitriCamera.y, -4f), Quaternion.identity);
-                a.name = "trangtri" + idTrangTri + PlayerPrefs.GetInt("sltrangtri" + idTrangTri);
-                a.SendMessage("BeginMove");
-                a.SendMessage("checkTrung");
-                a.SendMessage("checkUsd", true);
+                GameObject trangtri = Instantiate(Manager.instance.tt.data[idTrangTri].trangtri, new Vector3(vitriCamera.x, vitriCamera.y, -4f), Quaternion.identity);
+                trangtri.name = "trangtri" + idTrangTri + PlayerPrefs.GetInt("sltrangtri" + idTrangTri);
+                trangtri.SendMessage("BeginMove");
+                trangtri.SendMessage("checkTrung");
+                trangtri.SendMessage("checkUsd", true);
                 showTien();
                 DialogShop.instance.Close();
             }
