@@ -71,10 +71,10 @@ public class DialogUpgrade : MonoBehaviour
     /// Stores the target only; nothing is shown until Open. name must match the scene object's
     /// name, because the buy methods look it up with GameObject.Find.
     /// </summary>
-    public void Chon(string name,Loaitang loai2,int id,Loai loai)
+    public void Chon(string name,Loaitang loaitang,int id,Loai loai)
     {
         tenOb = name;
-        loai1 = loai2;
+        loai1 = loaitang;
         idob = id;
         loaiob = loai;
 
