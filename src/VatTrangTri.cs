@@ -522,10 +522,10 @@ public class VatTrangTri : MonoBehaviour
         Instantiate(phaoHoa, new Vector3(transform.GetChild(4).position.x, transform.GetChild(4).position.y + 1, 0), Quaternion.identity);
         transform.GetChild(3).gameObject.SetActive(false);
         transform.GetChild(1).gameObject.SetActive(true);
-        var time = Time.time;
-        var time2 = time;
+        var time1 = Time.time;
+        var time2 = time1;
         // Floats the reward icon upward for about 2 seconds in 0.01 steps before hiding it.
-        while ((time2 - time) < 2f)
+        while ((time2 - time1) < 2f)
         {
             time2 = Time.time;
             yield return new WaitForSeconds(0.01f);
