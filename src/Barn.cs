@@ -375,9 +375,7 @@ public class Barn : MonoBehaviour
         float z = nodeZ * cellSize;
         float localX = (x - z);
         float localY = y * Y_CORRECT + (x + z) * W_H_RATE;
-        var 
-            vector = new Vector2(localX * 0.01f, localY * 0.01f);
-        return vector;
+        return new Vector2(localX * 0.01f, localY * 0.01f);
     }
     public Vector2 FindNodeInMaps(Vector3 target)
     {
@@ -397,9 +395,7 @@ public class Barn : MonoBehaviour
         float z = nodeZ * cellSize + (cellSize / 2);
         float localX = (x - z);
         float localY = y * Y_CORRECT + (x + z) * W_H_RATE;
-        var 
-            vector = new Vector2(localX * 0.01f, localY * 0.01f);
-        return vector;
+        return new Vector2(localX * 0.01f, localY * 0.01f);
     }
     #endregion
     public void ChuyenMauDo()

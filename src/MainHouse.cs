@@ -235,8 +235,7 @@ public class MainHouse : MonoBehaviour
     }
     public void ButtonRotate()
     {
-        int yes = PlayerPrefs.GetInt("quay" + gameObject.name);
-        if (yes!=2)
+        if (PlayerPrefs.GetInt("quay" + gameObject.name)!=2)
         {
             PlayerPrefs.SetInt("quay" + gameObject.name,2);
         }

@@ -108,9 +108,7 @@ public class SmallHouse : MonoBehaviour {
     }
     void OnMouseUpAsButton() {
 
-        EventSystem eventSys = EventSystem.current;
-
-        eventSys.IsPointerOverGameObject(0);
+        EventSystem.current.IsPointerOverGameObject(0);
     }
     void OnMouseUp() {
         // Letting go before diChuyen's one-second wait ends cancels the move, so the house never
