@@ -122,7 +122,7 @@ public class Barn : MonoBehaviour
                         DialogTimeXay.instance.show(this.gameObject.name, transform.GetChild(1).position);
                         // There is no zero padding, so 65 seconds shows as "1:5".
                         DialogTimeXay.instance.txtTime.text = timeXayDung / 60 + ":" + timeXayDung % 60;
-                        DialogTimeXay.instance.imgFill.fillAmount = (float)(timegoc - timeXayDung) / (float)(timegoc);
+                        DialogTimeXay.instance.imgFill.fillAmount = (float)(timegoc - timeXayDung) / timegoc;
                     }
                     else
                     {
@@ -211,7 +211,7 @@ public class Barn : MonoBehaviour
         if (PlayerPrefs.GetString("hientimexay") == this.gameObject.name)
         {
             DialogTimeXay.instance.txtTime.text = timeXayDung / 60 + ":" + timeXayDung % 60;
-            DialogTimeXay.instance.imgFill.fillAmount = (float)(timegoc - timeXayDung) / (float)(timegoc);
+            DialogTimeXay.instance.imgFill.fillAmount = (float)(timegoc - timeXayDung) / timegoc;
 
         }
         if (timeXayDung > 0)
@@ -384,7 +384,7 @@ public class Barn : MonoBehaviour
         float x = localTarget.x * 100;
         int z = Mathf.RoundToInt((localTarget.y * 100 - x * W_H_RATE) / (2 * W_H_RATE));
         int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(x + z) / cellSize);
-        int nodeZ = Mathf.FloorToInt(Mathf.RoundToInt(z) / cellSize);
+        int nodeZ = Mathf.FloorToInt(z / cellSize);
         return new Vector2(nodeX, nodeZ);
     }
     public Vector2 NodeToCenterLocalPos(float nodeX, float nodeZ)

@@ -261,7 +261,7 @@ public class DialogUpgrade : MonoBehaviour
                 Manager.instance.tangCongNhan(-1);
                 // Exp value 5 matches the fixed "5" shown in txtExp. Child 1 of the building sets
                 // where the icon starts.
-                Manager.instance.IconFlyExp(5, (Vector2)GameObject.Find(tenOb).transform.GetChild(1).position);
+                Manager.instance.IconFlyExp(5, GameObject.Find(tenOb).transform.GetChild(1).position);
             }
             else
                 Manager.instance.ThongBaoCanvas("Không đủ vàng", "Not enough gold", "Tidak cukup emas");
@@ -281,7 +281,7 @@ public class DialogUpgrade : MonoBehaviour
                 GameObject.Find(tenOb).SendMessage("nangCap");
                 Manager.instance.TangUsd(-usd);
                 Manager.instance.tangCongNhan(-1);
-                Manager.instance.IconFlyExp(5, (Vector2)GameObject.Find(tenOb).transform.GetChild(1).position);
+                Manager.instance.IconFlyExp(5, GameObject.Find(tenOb).transform.GetChild(1).position);
             }
             else
                 Manager.instance.ThongBaoCanvas("Không đủ tiền", "Not enough money", "Tidak cukup uang");

@@ -463,7 +463,7 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 								// was used.
 								if(PlayerPrefs.GetInt("energy")>=5)
 								{
-									GameObject congtrinh=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-2),Quaternion.identity);
+									GameObject congtrinh=Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-2),Quaternion.identity);
 									// The name is the type prefix, then the id, then the count
 									// from "slcongtrinh"+id. With id 2 and a count of 0 this gives
 									// "congtrinh20", the name the tutorial looks up later.
@@ -476,7 +476,7 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 								}
 							}else
 							{
-								GameObject congtrinh=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-2),Quaternion.identity);
+								GameObject congtrinh=Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-2),Quaternion.identity);
 								congtrinh.name="congtrinh"+id+PlayerPrefs.GetInt("slcongtrinh"+id);
 								congtrinh.SendMessage("BeginMove");
 								congtrinh.SendMessage("checkTrung");
@@ -484,14 +484,14 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 							}
 							break;
 						case Loai.Chuong:
-							GameObject chuong=(GameObject) Instantiate(Manager.instance.vn.data[id].chuong,new Vector3(pos.x,pos.y,-2),Quaternion.identity);
+							GameObject chuong=Instantiate(Manager.instance.vn.data[id].chuong,new Vector3(pos.x,pos.y,-2),Quaternion.identity);
 							chuong.name="chuong"+id+PlayerPrefs.GetInt("slchuong"+id);
 							chuong.SendMessage("BeginMove");
 							chuong.SendMessage("checkTrung");
 							chuong.SendMessage("checkUsd",false);
 							break;
 						case Loai.CayLauNam:
-							GameObject caylaunam=(GameObject) Instantiate(Manager.instance.cln.data[id].vuon,new Vector3(pos.x,pos.y,-2),Quaternion.identity);
+							GameObject caylaunam=Instantiate(Manager.instance.cln.data[id].vuon,new Vector3(pos.x,pos.y,-2),Quaternion.identity);
 							caylaunam.name="caylaunam"+id+PlayerPrefs.GetInt("slcaylaunam"+id);
 							caylaunam.SendMessage("BeginMove");
 							caylaunam.SendMessage("checkTrung");
@@ -529,7 +529,7 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 							if(id==1){
 								if(PlayerPrefs.GetInt("energy")>=5)
 								{
-									GameObject congtrinh=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
+									GameObject congtrinh=Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
 									congtrinh.name="congtrinh"+id+PlayerPrefs.GetInt("slcongtrinh"+id);
 									congtrinh.SendMessage("BeginMove");
 									congtrinh.SendMessage("checkTrung");
@@ -539,7 +539,7 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 								}
 							}else
 							{
-								GameObject congtrinh=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
+								GameObject congtrinh=Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
 								congtrinh.name="congtrinh"+id+PlayerPrefs.GetInt("slcongtrinh"+id);
 								congtrinh.SendMessage("BeginMove");
 								congtrinh.SendMessage("checkTrung");
@@ -547,14 +547,14 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 							}
 							break;
 						case Loai.Chuong:
-							GameObject chuong=(GameObject) Instantiate(Manager.instance.vn.data[id].chuong,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
+							GameObject chuong=Instantiate(Manager.instance.vn.data[id].chuong,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
 							chuong.name="chuong"+id+PlayerPrefs.GetInt("slchuong"+id);
 							chuong.SendMessage("BeginMove");
 							chuong.SendMessage("checkTrung");
 							chuong.SendMessage("checkUsd",true);
 							break;
 						case Loai.CayLauNam:
-							GameObject caylaunam=(GameObject) Instantiate(Manager.instance.cln.data[id].vuon,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
+							GameObject caylaunam=Instantiate(Manager.instance.cln.data[id].vuon,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
 							caylaunam.name="caylaunam"+id+PlayerPrefs.GetInt("slcaylaunam"+id);
 							caylaunam.SendMessage("BeginMove");
 							caylaunam.SendMessage("checkTrung");
@@ -573,7 +573,7 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 								if(PlayerPrefs.GetInt("huongdan")==18){
 									if(PlayerPrefs.GetInt("energy")>=5)
 									{
-										GameObject congtrinh=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
+										GameObject congtrinh=Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
 										congtrinh.name="congtrinh"+id+PlayerPrefs.GetInt("slcongtrinh"+id);
 										congtrinh.SendMessage("BeginMove");
 										congtrinh.SendMessage("checkTrung");
@@ -588,7 +588,7 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 							}else
 							{
 								if(PlayerPrefs.GetInt("huongdan")==4 || PlayerPrefs.GetInt("huongdan")==34){
-									GameObject congtrinh=(GameObject) Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
+									GameObject congtrinh=Instantiate(Manager.instance.ct.data[id].congtrinh,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
 									congtrinh.name="congtrinh"+id+PlayerPrefs.GetInt("slcongtrinh"+id);
 									congtrinh.SendMessage("BeginMove");
 									congtrinh.SendMessage("checkTrung");
@@ -606,7 +606,7 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 							}
 							break;
 						case Loai.Chuong:
-							GameObject chuong=(GameObject) Instantiate(Manager.instance.vn.data[id].chuong,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
+							GameObject chuong=Instantiate(Manager.instance.vn.data[id].chuong,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
 							chuong.name="chuong"+id+PlayerPrefs.GetInt("slchuong"+id);
 							chuong.SendMessage("BeginMove");
 							chuong.SendMessage("checkTrung");
@@ -618,7 +618,7 @@ public class ItemBuild : MonoBehaviour,IPointerClickHandler {
 							}
 							break;
 						case Loai.CayLauNam:
-							GameObject caylaunam=(GameObject) Instantiate(Manager.instance.cln.data[id].vuon,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
+							GameObject caylaunam=Instantiate(Manager.instance.cln.data[id].vuon,new Vector3(pos.x,pos.y,-4),Quaternion.identity);
 							caylaunam.name="caylaunam"+id+PlayerPrefs.GetInt("slcaylaunam"+id);
 							caylaunam.SendMessage("BeginMove");
 							caylaunam.SendMessage("checkTrung");

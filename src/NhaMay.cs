@@ -369,7 +369,7 @@ public class NhaMay : MonoBehaviour
                 obj.GetComponent<RecieveCoin>().id = 4;
                 obj.transform.GetChild(0).GetComponent<Image>().sprite = Manager.instance.mangSpNhaMay[idsp];
                 obj.transform.GetChild(0).GetComponent<Image>().SetNativeSize();
-                obj.GetComponent<RecieveCoin>().numberCoin = (int)sl;
+                obj.GetComponent<RecieveCoin>().numberCoin = sl;
             }
             // The finished counter is reset only after every item has been credited, so stale
             // "idhoanthanh"/"soluonghoanthanh" keys are simply overwritten on the next cycle.

@@ -130,7 +130,7 @@ public class SmallHouse : MonoBehaviour {
                     DialogTimeXay.instance.txtTime.text = (timeXayDung / 60) + ":" + timeXayDung % 60;
                     // Shows progress as elapsed time over total build time. With timexay 120 and
                     // 30 s left, the fill is 90/120 = 0.75.
-                    DialogTimeXay.instance.imgFill.fillAmount = (float)(Manager.instance.ct.data[idcongtrinh].timexay - timeXayDung) / (float)(Manager.instance.ct.data[idcongtrinh].timexay);
+                    DialogTimeXay.instance.imgFill.fillAmount = (float)(Manager.instance.ct.data[idcongtrinh].timexay - timeXayDung) / Manager.instance.ct.data[idcongtrinh].timexay;
                 }
                 else {
                     checkXayDung = false;
@@ -417,7 +417,7 @@ public class SmallHouse : MonoBehaviour {
         yield return new WaitForSeconds(1f);
         if(PlayerPrefs.GetString("hientimexay") == gameObject.name) {
             DialogTimeXay.instance.txtTime.text = (timeXayDung / 60) + ":" + timeXayDung % 60;
-            DialogTimeXay.instance.imgFill.fillAmount = (float)(Manager.instance.ct.data[idcongtrinh].timexay - timeXayDung) / (float)(Manager.instance.ct.data[idcongtrinh].timexay);
+            DialogTimeXay.instance.imgFill.fillAmount = (float)(Manager.instance.ct.data[idcongtrinh].timexay - timeXayDung) / Manager.instance.ct.data[idcongtrinh].timexay;
         }
         timeXayDung--;
         if(timeXayDung > 0) {

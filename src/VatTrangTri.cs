@@ -159,7 +159,7 @@ public class VatTrangTri : MonoBehaviour
                             DialogTimeXay.instance.txtTime.text = timeXayDung / 60 + ":" + (timeXayDung % 60);
                             // Fraction already built, e.g. timexay 300 with 120 left gives 180 /
                             // 300 = 0.6.
-                            DialogTimeXay.instance.imgFill.fillAmount = (float)(Manager.instance.tt.data[idtrangtri].timexay - timeXayDung) / (float)Manager.instance.tt.data[idtrangtri].timexay;
+                            DialogTimeXay.instance.imgFill.fillAmount = (float)(Manager.instance.tt.data[idtrangtri].timexay - timeXayDung) / Manager.instance.tt.data[idtrangtri].timexay;
                             return;
                         }
                         else
@@ -408,13 +408,13 @@ public class VatTrangTri : MonoBehaviour
         Vector3 localTarget = transform.InverseTransformPoint(target);
 
         // This is the position in local space ignoring all y changes
-        float x = (float)localTarget.x * 100;
+        float x = localTarget.x * 100;
         // Inverts the projection to recover the Z axis in pixels from the local x and y.
-        int z = Mathf.RoundToInt(((float)localTarget.y * 100 - x * W_H_RATE) / (2.0f * W_H_RATE));
+        int z = Mathf.RoundToInt((localTarget.y * 100 - x * W_H_RATE) / (2.0f * W_H_RATE));
 
         // Integer division by cellSize, so negative values truncate toward zero rather than
         // flooring.
-        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt((float)(x + z)) / cellSize);
+        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(x + z) / cellSize);
         int nodeZ = Mathf.FloorToInt(z / cellSize);
 
         return new Vector2(nodeX, nodeZ);
@@ -501,7 +501,7 @@ public class VatTrangTri : MonoBehaviour
         if (PlayerPrefs.GetString("hientimexay") == gameObject.name)
         {
             DialogTimeXay.instance.txtTime.text = timeXayDung / 60 + ":" + (timeXayDung % 60);
-            DialogTimeXay.instance.imgFill.fillAmount = (float)(Manager.instance.tt.data[idtrangtri].timexay - timeXayDung) / (float)Manager.instance.tt.data[idtrangtri].timexay;
+            DialogTimeXay.instance.imgFill.fillAmount = (float)(Manager.instance.tt.data[idtrangtri].timexay - timeXayDung) / Manager.instance.tt.data[idtrangtri].timexay;
         }
         if (timeXayDung > 0)
         {
