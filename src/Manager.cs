@@ -554,32 +554,27 @@ public class Manager : MonoBehaviour
 
 
 
-        float xz = x - z;
-        float xyzw = (y * Y_CORRECT) + (x + z) * W_H_RATE;
-
-
-
-        float localX = xz;
-        float localZ = xyzw;
+        float localX = x - z;
+        float localY = (y * Y_CORRECT) + (x + z) * W_H_RATE;
 
         localX = localX / 100;
-        localZ = localZ / 100;
-        return new Vector2(localX, localZ);
+        localY = localY / 100;
+        return new Vector2(localX, localY);
     }
     /// <summary>
     /// This is the inverse of NodeToLocalPos. Local (1, 0.5) with cellSize 100 and W_H_RATE 0.5
-    /// gives lx=100 and ly=(50−50)/1=0, so the node is (1,0). The integer division by cellSize
+    /// gives x=100 and z=(50−50)/1=0, so the node is (1,0). The integer division by cellSize
     /// floors non-negative values to the node index.
     /// </summary>
     public Vector2 FindNodeInMaps(Vector3 target)
     {
-        Vector3 map = transform.InverseTransformPoint(target);
-        float lx = map.x * 100;
-        int ly = Mathf.RoundToInt(((map.y * 100) - (lx * W_H_RATE)) / (2 * W_H_RATE));
+        Vector3 localTarget = transform.InverseTransformPoint(target);
+        float x = localTarget.x * 100;
+        int z = Mathf.RoundToInt(((localTarget.y * 100) - (x * W_H_RATE)) / (2 * W_H_RATE));
 
-        int roundX = Mathf.FloorToInt(Mathf.RoundToInt(lx + ly) / cellSize);
-        int roundZ = Mathf.FloorToInt(ly / cellSize);
-        return new Vector2(roundX, roundZ);
+        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(x + z) / cellSize);
+        int nodeZ = Mathf.FloorToInt(z / cellSize);
+        return new Vector2(nodeX, nodeZ);
     }
     /// <summary>
     /// This works like NodeToLocalPos but adds half a cell on both axes, so it returns the centre
@@ -594,17 +589,12 @@ public class Manager : MonoBehaviour
 
 
 
-        float xz = x - z;
-        float xyzw = (y * Y_CORRECT) + (x + z) * W_H_RATE;
-
-
-
-        float localX = xz;
-        float localZ = xyzw;
+        float localX = x - z;
+        float localY = (y * Y_CORRECT) + (x + z) * W_H_RATE;
 
         localX = localX / 100;
-        localZ = localZ / 100;
-        return new Vector2(localX, localZ);
+        localY = localY / 100;
+        return new Vector2(localX, localY);
     }
     /// <summary>
     /// The position is snapped to the corner of its node. z=-4 places it in front of the map.
