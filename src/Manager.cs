@@ -602,16 +602,16 @@ public class Manager : MonoBehaviour
     public Vector3 posNew(Vector3 pos)
     {
         Vector2 index = FindNodeInMaps(pos);
-        Vector2 pos1 = NodeToLocalPos((int)index.x, (int)index.y);
-        Vector2 pos2 = transform.TransformPoint(pos1);
-        return new Vector3(pos2.x, pos2.y, -4);
+        Vector2 localPos = NodeToLocalPos((int)index.x, (int)index.y);
+        Vector2 worldPos = transform.TransformPoint(localPos);
+        return new Vector3(worldPos.x, worldPos.y, -4);
     }
     public Vector2 posStart(Vector3 pos)
     {
         Vector2 index = FindNodeInMaps(pos);
-        Vector2 pos1 = NodeToLocalPos((int)index.x, (int)index.y);
-        Vector2 pos2 = transform.TransformPoint(pos1);
-        return new Vector2(pos2.x, pos2.y);
+        Vector2 localPos = NodeToLocalPos((int)index.x, (int)index.y);
+        Vector2 worldPos = transform.TransformPoint(localPos);
+        return new Vector2(worldPos.x, worldPos.y);
     }
     /// <summary>
     /// 1 marks a cell as occupied. Visitors never spawn on or step into such a cell. The target
@@ -710,8 +710,8 @@ public class Manager : MonoBehaviour
 
     public void ThongBaoCanvas(string vni, string eng, string indo)
     {
-        Vector2 soi = GameObject.Find("Main Camera").transform.position;
-        GameObject obj1 = Instantiate(thongBao, soi, Quaternion.identity);
+        Vector2 vitriCamera = GameObject.Find("Main Camera").transform.position;
+        GameObject obj1 = Instantiate(thongBao, vitriCamera, Quaternion.identity);
         // Sorting order 101 puts this notice above the dialogs. The world-space ThongBao uses 10.
         obj1.GetComponent<Canvas>().sortingOrder = 101;
         if (Application.systemLanguage == SystemLanguage.Vietnamese) { obj1.transform.GetChild(0).GetComponent<Text>().text = vni; }
