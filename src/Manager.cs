@@ -442,43 +442,43 @@ public class Manager : MonoBehaviour
 
                     // An int Random.Range excludes its upper bound. The type is therefore 0 to 2
                     // and the amounts are 10 to 19, 20 to 29 or 5 to 14.
-                    int rand1 = UnityEngine.Random.Range(0, 3);
-                    int idi = 0, so = 0;
-                    switch (rand1)
+                    int loai = UnityEngine.Random.Range(0, 3);
+                    int idvp = 0, sl = 0;
+                    switch (loai)
                     {
                         case 0:
-                            idi = UnityEngine.Random.Range(0, instance.ns.data.Length);
+                            idvp = UnityEngine.Random.Range(0, instance.ns.data.Length);
                             // The item is re-rolled until it is unlocked at the current level.
                             // This loop only ends if each data list has at least one entry with
                             // capmo at or below 10.
-                            while (instance.ns.data[idi].capmo > PlayerPrefs.GetInt("level"))
+                            while (instance.ns.data[idvp].capmo > PlayerPrefs.GetInt("level"))
                             {
-                                idi = UnityEngine.Random.Range(0, instance.ns.data.Length);
+                                idvp = UnityEngine.Random.Range(0, instance.ns.data.Length);
                             }
-                            so = UnityEngine.Random.Range(10, 20);
+                            sl = UnityEngine.Random.Range(10, 20);
                             break;
                         case 1:
-                            idi = UnityEngine.Random.Range(0, instance.cln.data.Length);
-                            while (instance.cln.data[idi].capmo > PlayerPrefs.GetInt("level"))
+                            idvp = UnityEngine.Random.Range(0, instance.cln.data.Length);
+                            while (instance.cln.data[idvp].capmo > PlayerPrefs.GetInt("level"))
                             {
-                                idi = UnityEngine.Random.Range(0, instance.cln.data.Length);
+                                idvp = UnityEngine.Random.Range(0, instance.cln.data.Length);
                             }
-                            so = UnityEngine.Random.Range(20, 30);
+                            sl = UnityEngine.Random.Range(20, 30);
                             break;
                         case 2:
-                            idi = UnityEngine.Random.Range(0, instance.vn.data.Length);
-                            while (instance.vn.data[idi].capmo > PlayerPrefs.GetInt("level"))
+                            idvp = UnityEngine.Random.Range(0, instance.vn.data.Length);
+                            while (instance.vn.data[idvp].capmo > PlayerPrefs.GetInt("level"))
                             {
-                                idi = UnityEngine.Random.Range(0, instance.vn.data.Length);
+                                idvp = UnityEngine.Random.Range(0, instance.vn.data.Length);
                             }
-                            so = UnityEngine.Random.Range(5, 15);
+                            sl = UnityEngine.Random.Range(5, 15);
                             break;
 
                     }
-                    Debug.Log(idi);
-                    PlayerPrefs.SetInt("loaihang" + i, rand1);
-                    PlayerPrefs.SetInt("idhang" + i, idi);
-                    PlayerPrefs.SetInt("slhang" + i, so);
+                    Debug.Log(idvp);
+                    PlayerPrefs.SetInt("loaihang" + i, loai);
+                    PlayerPrefs.SetInt("idhang" + i, idvp);
+                    PlayerPrefs.SetInt("slhang" + i, sl);
                 }
             }
             StartCoroutine(delayLV10());
