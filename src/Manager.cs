@@ -897,8 +897,7 @@ public class Manager : MonoBehaviour
     /// </summary>
     public void tangquakhilenlevel()
     {
-        int a = PlayerPrefs.GetInt("level");
-        switch (a)
+        switch (PlayerPrefs.GetInt("level"))
         {
             case 2:
                 PlayerPrefs.SetInt("slsanphamnhamay12", PlayerPrefs.GetInt("slsanphamnhamay12") + 10);
