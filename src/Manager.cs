@@ -755,7 +755,7 @@ public class Manager : MonoBehaviour
         Destroy(nhanvat);
         sinhChar = StartCoroutine(sinhNhanVat());
     }
-    private int x, y, dem;
+    private int x, y, huong;
     public GameObject obj, obj2;
 
     /// <summary>
@@ -822,8 +822,8 @@ public class Manager : MonoBehaviour
     {
         if (checkvitri)
         {
-            dem = UnityEngine.Random.Range(0, 4);
-            switch (dem)
+            huong = UnityEngine.Random.Range(0, 4);
+            switch (huong)
             {
                 case 0:
                     if (x + 1 < sizeX && myArray[x + 1, y] == 0)
