@@ -300,19 +300,19 @@ public class Manager : MonoBehaviour
             ThongBaoCanvas("Hãy làm theo hướng dẫn!", "Follow the tutorial!", "Ikuti tutorialnya");
         }
     }
-    public void TangUsd(int i)
+    public void TangUsd(int soluong)
     {
-        PlayerPrefs.SetInt("usd", PlayerPrefs.GetInt("usd") + i);
+        PlayerPrefs.SetInt("usd", PlayerPrefs.GetInt("usd") + soluong);
         txtUsd.text = PlayerPrefs.GetInt("usd").ToString();
     }
-    public void TangCoin(int i)
+    public void TangCoin(int soluong)
     {
-        PlayerPrefs.SetInt("coin", PlayerPrefs.GetInt("coin") + i);
+        PlayerPrefs.SetInt("coin", PlayerPrefs.GetInt("coin") + soluong);
         txtCoin.text = PlayerPrefs.GetInt("coin").ToString();
     }
-    public void tangCongNhan(int i)
+    public void tangCongNhan(int soluong)
     {
-        PlayerPrefs.SetInt("congnhan", PlayerPrefs.GetInt("congnhan") + i);
+        PlayerPrefs.SetInt("congnhan", PlayerPrefs.GetInt("congnhan") + soluong);
         txtCongNhan.text = PlayerPrefs.GetInt("congnhan").ToString();
     }
     /// <summary>
@@ -320,9 +320,9 @@ public class Manager : MonoBehaviour
     /// 1 at 25/30 gaining 10 ends at 5/40 on level 2. A single call raises at most one level, and
     /// any remainder stays in "kinhnghiem".
     /// </summary>
-    public void TangKinhNghiem(int i)
+    public void TangKinhNghiem(int soluong)
     {
-        PlayerPrefs.SetInt("kinhnghiem", PlayerPrefs.GetInt("kinhnghiem") + i);
+        PlayerPrefs.SetInt("kinhnghiem", PlayerPrefs.GetInt("kinhnghiem") + soluong);
         if (PlayerPrefs.GetInt("kinhnghiem") >= PlayerPrefs.GetInt("kinhnghiemmax"))
         {
             PlayerPrefs.SetInt("kinhnghiem", PlayerPrefs.GetInt("kinhnghiem") - PlayerPrefs.GetInt("kinhnghiemmax"));
@@ -498,18 +498,18 @@ public class Manager : MonoBehaviour
 
         ThongBaoCanvas("Mở khóa bến tàu", "Unlocked Pier", "Buka kunci dermaga");
     }
-    public void tangEnergy(int i)
+    public void tangEnergy(int soluong)
     {
-        PlayerPrefs.SetInt("energy", PlayerPrefs.GetInt("energy") + i);
+        PlayerPrefs.SetInt("energy", PlayerPrefs.GetInt("energy") + soluong);
         txtEnergy.text = PlayerPrefs.GetInt("energy").ToString();
     }
     /// <summary>
     /// "succhua" is the used storage count. Every stock added outside a harvest must also pass
     /// through here.
     /// </summary>
-    public void tangKho(int i)
+    public void tangKho(int soluong)
     {
-        PlayerPrefs.SetInt("succhua", PlayerPrefs.GetInt("succhua") + i);
+        PlayerPrefs.SetInt("succhua", PlayerPrefs.GetInt("succhua") + soluong);
     }
     void OnDrawGizmos()
     {
@@ -671,29 +671,29 @@ public class Manager : MonoBehaviour
     /// The id passed to RecieveCoin selects the resource: 0 is experience, 1 is usd, 2 is coin and
     /// 3 is energy.
     /// </summary>
-    public void IconFlyExp(int i, Vector2 pos)
+    public void IconFlyExp(int soluong, Vector2 pos)
     {
         GameObject obj1 = Instantiate(iconFly, pos, Quaternion.identity);
         obj1.GetComponent<RecieveCoin>().id = 0;
-        obj1.GetComponent<RecieveCoin>().numberCoin = i;
+        obj1.GetComponent<RecieveCoin>().numberCoin = soluong;
     }
-    public void IconFlyUsd(int i, Vector2 pos)
+    public void IconFlyUsd(int soluong, Vector2 pos)
     {
         GameObject obj1 = Instantiate(iconFly, pos, Quaternion.identity);
         obj1.GetComponent<RecieveCoin>().id = 1;
-        obj1.GetComponent<RecieveCoin>().numberCoin = i;
+        obj1.GetComponent<RecieveCoin>().numberCoin = soluong;
     }
-    public void IconFlyCoin(int i, Vector2 pos)
+    public void IconFlyCoin(int soluong, Vector2 pos)
     {
         GameObject obj1 = Instantiate(iconFly, pos, Quaternion.identity);
         obj1.GetComponent<RecieveCoin>().id = 2;
-        obj1.GetComponent<RecieveCoin>().numberCoin = i;
+        obj1.GetComponent<RecieveCoin>().numberCoin = soluong;
     }
-    public void IconFlyEnergy(int i, Vector2 pos)
+    public void IconFlyEnergy(int soluong, Vector2 pos)
     {
         GameObject obj1 = Instantiate(iconFly, pos, Quaternion.identity);
         obj1.GetComponent<RecieveCoin>().id = 3;
-        obj1.GetComponent<RecieveCoin>().numberCoin = i;
+        obj1.GetComponent<RecieveCoin>().numberCoin = soluong;
     }
     public void SinhAnimThuNho(Sprite icon, Vector2 pos)
     {
