@@ -762,13 +762,13 @@ public class Manager : MonoBehaviour
     /// Each hand pointer advances the tutorial step "huongdan" by one. Other code compares against
     /// these step numbers, so adding or removing a call shifts every later step.
     /// </summary>
-    public void SinhBanTayCanvas(Transform transform)
+    public void SinhBanTayCanvas(Transform parent)
     {
         if (obj != null) Destroy(obj);
         if (obj2 != null) Destroy(obj2);
         PlayerPrefs.SetInt("huongdan", PlayerPrefs.GetInt("huongdan") + 1);
-        obj = Instantiate(BanTay, transform);
-        obj2 = Instantiate(hieuung, transform);
+        obj = Instantiate(BanTay, parent);
+        obj2 = Instantiate(hieuung, parent);
         obj.transform.localScale = new Vector3(100, 100, 100);
         Debug.Log(PlayerPrefs.GetInt("huongdan"));
     }
@@ -784,10 +784,10 @@ public class Manager : MonoBehaviour
     /// <summary>
     /// Unlike the other pointers, the drag pointer does not advance the tutorial step.
     /// </summary>
-    public void SinhBanTaykeo(Transform transform)
+    public void SinhBanTaykeo(Transform parent)
     {
         if (obj != null) Destroy(obj);
-        obj = Instantiate(BanTaykeo, transform);
+        obj = Instantiate(BanTaykeo, parent);
     }
     /// <summary>
     /// The shop's scroll view, disabled in batdauhuongdan, is enabled again here.
