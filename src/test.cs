@@ -31,34 +31,34 @@ public class test : MonoBehaviour
         List<Vector3> points = new List<Vector3>();
         List<int> pointIndex = new List<int>();
 
-        // Lines in this first loop run along the second axis from node (z, 0) to (z, sizeZ).
-        for (int z = 0; z <= sizeX; z++)
+        // Lines in this first loop run along the second axis from node (x, 0) to (x, sizeZ).
+        for (int x = 0; x <= sizeX; x++)
         {
             // Convert cell position to isometric space
-            Vector3 startPos = NodeToLocalPos(z, 0);
-            Vector3 endPos = NodeToLocalPos(z, sizeZ);
+            Vector3 startPos = NodeToLocalPos(x, 0);
+            Vector3 endPos = NodeToLocalPos(x, sizeZ);
 
             // We add the points we want to be the max coordinates of each line we want to draw
             points.Add(startPos);
             points.Add(endPos);
 
             // Then the index of the points forming the lines
-            pointIndex.Add(2 * z);
-            pointIndex.Add(2 * z + 1);
+            pointIndex.Add(2 * x);
+            pointIndex.Add(2 * x + 1);
         }
 
 
-        for (int x = 0; x <= sizeZ; x++)
+        for (int z = 0; z <= sizeZ; z++)
         {
             // Convert cell position to isometric space
-            Vector2 startPos = NodeToLocalPos(0, x);
-            Vector2 endPos = NodeToLocalPos(sizeX, x);
+            Vector2 startPos = NodeToLocalPos(0, z);
+            Vector2 endPos = NodeToLocalPos(sizeX, z);
 
             points.Add(startPos);
             points.Add(endPos);
 
-            pointIndex.Add(2 * (sizeX + 1) + 2 * x);
-            pointIndex.Add(2 * (sizeX + 1) + 2 * x + 1);
+            pointIndex.Add(2 * (sizeX + 1) + 2 * z);
+            pointIndex.Add(2 * (sizeX + 1) + 2 * z + 1);
         }
 
         // Convert our List to an array that mesh understand
@@ -80,41 +80,41 @@ public class test : MonoBehaviour
     }
     public Vector2 NodeToLocalPos(int nodeX, int nodeZ)
     {
-        float halfX = nodeX;
-        float elevation = 0f;
-        float halfZ = nodeZ;
+        float x = nodeX;
+        float y = 0f;
+        float z = nodeZ;
 
         // Convert node position to isometric
-        float tmpX = halfX * cellSize - halfZ * cellSize;
-        float tmpZ = elevation * Y_CORRECT + (cellSize * halfX + cellSize * halfZ) * W_H_RATE;
+        float localX = x * cellSize - z * cellSize;
+        float localY = y * Y_CORRECT + (cellSize * x + cellSize * z) * W_H_RATE;
 
         // Divide by 100 as a unit in Unity is 1 meter long
-        return new Vector2(tmpX * 0.01f, tmpZ * 0.01f);
+        return new Vector2(localX * 0.01f, localY * 0.01f);
     }
     public Vector2 FindNodeInMaps(Vector3 target)
     {
-        Vector3 targetPos = transform.InverseTransformPoint(target);
+        Vector3 localTarget = transform.InverseTransformPoint(target);
 
         // This is the position in local space ignoring all y changes
-        float posX = (float)targetPos.x * 100;
-        int posZ = Mathf.RoundToInt(((float)targetPos.y * 100 - posX * W_H_RATE) / (2.0f * W_H_RATE));
+        float x = localTarget.x * 100;
+        int z = Mathf.RoundToInt((localTarget.y * 100 - x * W_H_RATE) / (2.0f * W_H_RATE));
 
-        int x = Mathf.FloorToInt(Mathf.RoundToInt((float)(posX + posZ)) / cellSize);
-        int z = Mathf.FloorToInt(posZ / cellSize);
+        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(x + z) / cellSize);
+        int nodeZ = Mathf.FloorToInt(z / cellSize);
 
-        return new Vector2(x, z);
+        return new Vector2(nodeX, nodeZ);
     }
     public Vector2 NodeToCenterLocalPos(float nodeX, float nodeZ)
     {
-        float halfX = nodeX * cellSize + cellSize / 2;
-        float elevation = 0f;
-        float halfZ = nodeZ * cellSize + cellSize / 2;
+        float x = nodeX * cellSize + cellSize / 2;
+        float y = 0f;
+        float z = nodeZ * cellSize + cellSize / 2;
 
         // Convert node position to isometric
-        float tmpX = halfX - halfZ;
-        float tmpZ = elevation * Y_CORRECT + (halfX + halfZ) * W_H_RATE;
+        float localX = x - z;
+        float localY = y * Y_CORRECT + (x + z) * W_H_RATE;
 
         // Divide by 100 as a unit in Unity is 1 meter long
-        return new Vector3(tmpX * 0.01f, tmpZ * 0.01f);
+        return new Vector3(localX * 0.01f, localY * 0.01f);
     }
 }
