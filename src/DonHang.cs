@@ -90,32 +90,32 @@ public class DonHang : MonoBehaviour, IPointerClickHandler
         {
             so = 77;
         }
-        int[] mang = new int[PlayerPrefs.GetInt("sodonhang")];
-        for (int j = 0; j < mang.Length; j++)
+        int[] dhTrenBang = new int[PlayerPrefs.GetInt("sodonhang")];
+        for (int j = 0; j < dhTrenBang.Length; j++)
         {
-            mang[j] = PlayerPrefs.GetInt("dh" + j.ToString());
+            dhTrenBang[j] = PlayerPrefs.GetInt("dh" + j.ToString());
         }
-        ArrayList sosanh = new ArrayList();
+        ArrayList dhConLai = new ArrayList();
         for (int k = 0; k < so; k++)
         {
-            sosanh.Add(k);
+            dhConLai.Add(k);
         }
-        for (int ii = 0; ii < mang.Length; ii++)
+        for (int ii = 0; ii < dhTrenBang.Length; ii++)
         {
-            for (int i = 0; i < sosanh.Count; i++)
+            for (int i = 0; i < dhConLai.Count; i++)
             {
                 // Removing while walking forward shifts the next element into index i, but the
                 // order indices are distinct, so at most one match is found per value.
-                if (mang[ii] == (int)sosanh[i])
+                if (dhTrenBang[ii] == (int)dhConLai[i])
                 {
-                    sosanh.Remove(sosanh[i]);
+                    dhConLai.Remove(dhConLai[i]);
                 }
             }
         }
 
-        // If the other slots already take every unlocked index, sosanh is empty and casting the
+        // If the other slots already take every unlocked index, dhConLai is empty and casting the
         // element Random.Range(0,0) returns throws.
-        PlayerPrefs.SetInt("dh" + id, (int)sosanh[Random.Range(0, sosanh.Count)]);
+        PlayerPrefs.SetInt("dh" + id, (int)dhConLai[Random.Range(0, dhConLai.Count)]);
 
         iddh = PlayerPrefs.GetInt("dh"+id);
         ganDonHang();
