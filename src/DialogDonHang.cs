@@ -169,9 +169,9 @@ public class DialogDonHang : MonoBehaviour
     }
 
     /// <summary>
-    /// Fills the detail panel for order index i from Manager.mangDH.
+    /// Fills the detail panel for order index iddh from Manager.mangDH.
     /// </summary>
-    public void HienDetail(int i)
+    public void HienDetail(int iddh)
     {
         // Hides all six ingredient cells first, so an order needs at most six items and no cells
         // are left over from the previous order.
@@ -181,20 +181,20 @@ public class DialogDonHang : MonoBehaviour
         }
         if (Application.systemLanguage == SystemLanguage.Vietnamese)
         {
-            txtName.text = Manager.instance.mangDH[i].ten;
+            txtName.text = Manager.instance.mangDH[iddh].ten;
         }
         else if (Application.systemLanguage == SystemLanguage.Indonesian)
         {
-            txtName.text = Manager.instance.mangDH[i].tenindo;
+            txtName.text = Manager.instance.mangDH[iddh].tenindo;
         }
         else
         {
-            txtName.text = Manager.instance.mangDH[i].name;
+            txtName.text = Manager.instance.mangDH[iddh].name;
         }
-        usd.transform.GetChild(0).GetComponent<Text>().text = Manager.instance.mangDH[i].usd.ToString();
-        exp.transform.GetChild(0).GetComponent<Text>().text = Manager.instance.mangDH[i].exp.ToString();
+        usd.transform.GetChild(0).GetComponent<Text>().text = Manager.instance.mangDH[iddh].usd.ToString();
+        exp.transform.GetChild(0).GetComponent<Text>().text = Manager.instance.mangDH[iddh].exp.ToString();
         // The coin line shows only for orders with a coin reward; its text is still set below.
-        if (Manager.instance.mangDH[i].coin != 0)
+        if (Manager.instance.mangDH[iddh].coin != 0)
         {
             coin.SetActive(true);
         }
@@ -202,13 +202,13 @@ public class DialogDonHang : MonoBehaviour
         {
             coin.SetActive(false);
         }
-        coin.transform.GetChild(0).GetComponent<Text>().text = Manager.instance.mangDH[i].coin.ToString();
-        for (int k = 0; k < Manager.instance.mangDH[i].item.Length; k++)
+        coin.transform.GetChild(0).GetComponent<Text>().text = Manager.instance.mangDH[iddh].coin.ToString();
+        for (int k = 0; k < Manager.instance.mangDH[iddh].item.Length; k++)
         {
             listNL.transform.GetChild(k).gameObject.SetActive(true);
-            int idItem = Manager.instance.mangDH[i].item[k].idItem;
-            int soluong = Manager.instance.mangDH[i].item[k].soluong;
-            switch (Manager.instance.mangDH[i].item[k].loai)
+            int idItem = Manager.instance.mangDH[iddh].item[k].idItem;
+            int soluong = Manager.instance.mangDH[iddh].item[k].soluong;
+            switch (Manager.instance.mangDH[iddh].item[k].loai)
             {
                 case Manager.Loai.nongsan:
                     listNL.transform.GetChild(k).GetComponent<Image>().sprite = Manager.instance.ns.data[idItem].iconsanpham;
