@@ -68,7 +68,7 @@ public class Thuyen : MonoBehaviour
         {
             scaX *= -1;
             // One item per unit, 0.2 s apart: sl 12 takes about 2.4 s.
-            GameObject obj = Instantiate(vpTha, ControlTHuyen.instance.posHieuUng[id].transform.position, Quaternion.identity) as GameObject;
+            GameObject obj = Instantiate(vpTha, ControlTHuyen.instance.posHieuUng[id].transform.position, Quaternion.identity);
             obj.transform.localScale = new Vector3(scaX, 1, 1);
             switch (loai)
             {
