@@ -73,8 +73,6 @@ public class DataMission : MonoBehaviour
     /// </summary>
     public void ThemPhanTu()
     {
-        mangNhiemVu mangNhiemVu1 = new mangNhiemVu();
-
-        listNV.Add(mangNhiemVu1);
+        listNV.Add(new mangNhiemVu());
     }
 }
