@@ -14,7 +14,7 @@ public class LoadScenes : MonoBehaviour
     /// random index is out of range.
     /// </summary>
     [SerializeField] GameObject[] mangTIP;
-    float i;
+    float tiendo;
     void Start()
     {
         StartCoroutine(hienbongbay());
@@ -35,13 +35,13 @@ public class LoadScenes : MonoBehaviour
     {
         // The bar gains 0.005 every 0.02 s, so it takes 200 steps. That is about 4 s, and longer
         // at low frame rates because each wait lasts at least one frame.
-        while (i < 1)
+        while (tiendo < 1)
         {
             yield return new WaitForSeconds(.02f);
-            // Float rounding can leave i just below or above 1 after 200 steps. The loop exits on
-            // the first value that is not below 1.
-            i += .005f;
-            imgFill.fillAmount = i;
+            // Float rounding can leave tiendo just below or above 1 after 200 steps. The loop
+            // exits on the first value that is not below 1.
+            tiendo += .005f;
+            imgFill.fillAmount = tiendo;
         }
         // Opens the scene at build index 1, so the main scene must hold that slot in the build
         // settings.
