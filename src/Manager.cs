@@ -549,7 +549,7 @@ public class Manager : MonoBehaviour
     {
         // tạo khoảng cách giữa các điểm nút
         float x = nodeX * cellSize;
-        float y = 0f * cellSize;
+        float y = 0f;
         float z = nodeZ * cellSize;
 
 
@@ -584,7 +584,7 @@ public class Manager : MonoBehaviour
     {
         // tạo khoảng cách giữa các điểm nút
         float x = nodeX * cellSize + cellSize / 2;
-        float y = 0f * cellSize;
+        float y = 0f;
         float z = nodeZ * cellSize + cellSize / 2;
 
 
