@@ -158,13 +158,13 @@ public class CayLauNam : MonoBehaviour
     {
         if (checkDiChuyen)
         {
-            Vector3 posOld = this.transform.position;
+            Vector3 oldPos = this.transform.position;
             Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            Vector3 posNew = Manager.instance.posNew(mousePos);
-            this.transform.position = posNew;
+            Vector3 newPos = Manager.instance.posNew(mousePos);
+            this.transform.position = newPos;
             // Overlap is rechecked only when the snapped position actually changes. This avoids a
             // grid scan on every drag frame.
-            if (posNew != posOld)
+            if (newPos != oldPos)
             {
                 checkTrung();
             }
@@ -642,9 +642,9 @@ public class CayLauNam : MonoBehaviour
         float y = 0;
         float z = nodeZ * cellSize;
 
-        float left = x - z;
-        float top = y * Y_CORRECT + (x + z) * W_H_RATE;
-        return new Vector2(left * 0.01f, top * 0.01f);
+        float localX = x - z;
+        float localY = y * Y_CORRECT + (x + z) * W_H_RATE;
+        return new Vector2(localX * 0.01f, localY * 0.01f);
     }
 
 
@@ -654,11 +654,11 @@ public class CayLauNam : MonoBehaviour
     /// </summary>
     public Vector2 FindNodeInMaps(Vector3 target)
     {
-        Vector3 localPos = transform.InverseTransformPoint(target);
-        float pointOnAxisX = (localPos.x) * 100;
-        int z = Mathf.RoundToInt(((((localPos.y * 100) - (pointOnAxisX * W_H_RATE))) / (2 * W_H_RATE)));
+        Vector3 localTarget = transform.InverseTransformPoint(target);
+        float x = (localTarget.x) * 100;
+        int z = Mathf.RoundToInt(((((localTarget.y * 100) - (x * W_H_RATE))) / (2 * W_H_RATE)));
 
-        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(pointOnAxisX + z) / cellSize);
+        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(x + z) / cellSize);
         int nodeZ = Mathf.FloorToInt(z / cellSize);
 
         return new Vector2(nodeX, nodeZ);
@@ -674,10 +674,10 @@ public class CayLauNam : MonoBehaviour
         float y = 0;
         float z = nodeZ * cellSize + cellSize / 2;
 
-        float left = x - z;
-        float top = y * Y_CORRECT + (x + z) * W_H_RATE;
+        float localX = x - z;
+        float localY = y * Y_CORRECT + (x + z) * W_H_RATE;
 
-        return new Vector2(left * 0.01f, top * 0.01f);
+        return new Vector2(localX * 0.01f, localY * 0.01f);
 
     }
     #endregion

@@ -121,11 +121,11 @@ public class ChuongVatNuoi : MonoBehaviour {
     }
     private void OnMouseDrag() {
         if (checkDiChuyen) {
-            Vector3 posOld = transform.position;
+            Vector3 oldPos = transform.position;
             Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            Vector3 posNew = Manager.instance.posNew(mousePos);
-            transform.position = posNew;
-            if (posNew != posOld) {
+            Vector3 newPos = Manager.instance.posNew(mousePos);
+            transform.position = newPos;
+            if (newPos != oldPos) {
                 checkTrung();
                 if (PlayerPrefs.GetInt("huongdan") == 28) {
                     Manager.instance.SinhBanTayCanvas(GameObject.Find("DialogDiChuyen/btnYes").transform);
@@ -590,24 +590,24 @@ public class ChuongVatNuoi : MonoBehaviour {
     /// W_H_RATE 0.5, node (1,0) gives (1, 0.5).
     /// </summary>
     public Vector2 NodeToLocalPos(int nodeX, int nodeZ) {
-        float newX = nodeX * cellSize;
-        float newY = 0;
-        float newZ = nodeZ * cellSize;
-        float x = newX - newZ;
-        float y = newY * Y_CORRECT + (newX + newZ) * W_H_RATE;
-        return new Vector2(x * 0.01f, y * 0.01f);
+        float x = nodeX * cellSize;
+        float y = 0;
+        float z = nodeZ * cellSize;
+        float localX = x - z;
+        float localY = y * Y_CORRECT + (x + z) * W_H_RATE;
+        return new Vector2(localX * 0.01f, localY * 0.01f);
     }
     /// <summary>
-    /// Inverse of NodeToLocalPos, rounding to the nearest row before working out the column.
+    /// Inverse of NodeToLocalPos, rounding z to the nearest pixel before working out nodeX.
     /// </summary>
     public Vector2 FindNodeInMaps(Vector3 target) {
         target = transform.InverseTransformPoint(target);
         float x = target.x * 100;
         float y = target.y * 100;
-        int row = Mathf.RoundToInt((y - x * W_H_RATE) / (2 * W_H_RATE));
-        int col = Mathf.FloorToInt(Mathf.RoundToInt(x + row) / cellSize);
-        int nodeZ = Mathf.FloorToInt(row / cellSize);
-        return new Vector2(col, nodeZ);
+        int z = Mathf.RoundToInt((y - x * W_H_RATE) / (2 * W_H_RATE));
+        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(x + z) / cellSize);
+        int nodeZ = Mathf.FloorToInt(z / cellSize);
+        return new Vector2(nodeX, nodeZ);
     }
 
     /// <summary>
@@ -615,12 +615,12 @@ public class ChuongVatNuoi : MonoBehaviour {
     /// and not on a grid line.
     /// </summary>
     public Vector2 NodeToCenterLocalPos(float nodeX, float nodeZ) {
-        float newX = nodeX * cellSize + cellSize / 2;
-        float newY = 0;
-        float newZ = nodeZ * cellSize + cellSize / 2;
-        float x = newX - newZ;
-        float y = newY * Y_CORRECT + (newX + newZ) * W_H_RATE;
-        return new Vector2(x * 0.01f, y * 0.01f);
+        float x = nodeX * cellSize + cellSize / 2;
+        float y = 0;
+        float z = nodeZ * cellSize + cellSize / 2;
+        float localX = x - z;
+        float localY = y * Y_CORRECT + (x + z) * W_H_RATE;
+        return new Vector2(localX * 0.01f, localY * 0.01f);
     }
 
     public void ChuyenMauDo() {

@@ -344,12 +344,12 @@ public class MoThemODat : MonoBehaviour
     /// </summary>
     public Vector2 NodeToLocalPos(int nodeX, int nodeZ)
     {
-        var xPos = nodeX * cellSize;
-        var yPos = 0;
-        var zPos = nodeZ * cellSize;
-        var l_xPos = (xPos - zPos);
-        var l_yPos = yPos * Y_CORRECT + (xPos + zPos) * W_H_RATE;
-        return new Vector2(l_xPos * 0.01f, l_yPos * 0.01f);
+        var x = nodeX * cellSize;
+        var y = 0;
+        var z = nodeZ * cellSize;
+        var localX = (x - z);
+        var localY = y * Y_CORRECT + (x + z) * W_H_RATE;
+        return new Vector2(localX * 0.01f, localY * 0.01f);
     }  
 
     
@@ -358,9 +358,9 @@ public class MoThemODat : MonoBehaviour
     /// </summary>
     public Vector2 FindNodeInMaps(Vector3 target)
     {
-        var local = transform.InverseTransformPoint(target);
-        var x = local.x * 100f;
-        var z = Mathf.RoundToInt((local.y * 100f - x * W_H_RATE) / (2 * W_H_RATE));
+        var localTarget = transform.InverseTransformPoint(target);
+        var x = localTarget.x * 100f;
+        var z = Mathf.RoundToInt((localTarget.y * 100f - x * W_H_RATE) / (2 * W_H_RATE));
         var nodeX = Mathf.FloorToInt(Mathf.RoundToInt(x + z) / cellSize);
         var nodeZ = Mathf.FloorToInt(z / cellSize);
         return new Vector2(nodeX, nodeZ);
@@ -370,11 +370,11 @@ public class MoThemODat : MonoBehaviour
     {
         // cellSize / 2 is integer division, so an odd cellSize offsets the centre by half a unit
         // less.
-        var xPos = nodeX * cellSize + cellSize / 2;
-        var yPos = 0;
-        var zPos = nodeZ * cellSize + cellSize / 2;
-        var l_xPos = (xPos - zPos);
-        var l_yPos = yPos * Y_CORRECT + (xPos + zPos) * W_H_RATE;
-        return new Vector2(l_xPos * 0.01f, l_yPos * 0.01f);
+        var x = nodeX * cellSize + cellSize / 2;
+        var y = 0;
+        var z = nodeZ * cellSize + cellSize / 2;
+        var localX = (x - z);
+        var localY = y * Y_CORRECT + (x + z) * W_H_RATE;
+        return new Vector2(localX * 0.01f, localY * 0.01f);
     }
 }

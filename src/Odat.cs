@@ -145,11 +145,11 @@ public class Odat : MonoBehaviour
     {
         if (checkDiChuyen)
         {
-            Vector3 posOld = transform.position;
+            Vector3 oldPos = transform.position;
             Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            Vector3 posNew = Manager.instance.posNew(mousePos);
-            transform.position = posNew;
-            if (posNew != posOld)
+            Vector3 newPos = Manager.instance.posNew(mousePos);
+            transform.position = newPos;
+            if (newPos != oldPos)
             {
                 checkTrung();
             }
@@ -747,21 +747,21 @@ public class Odat : MonoBehaviour
         float y = 0;
         float z = nodeZ * cellSize;
 
-        float rotX = x - z;
-        float rotY = y * Y_CORRECT + (x + z) * W_H_RATE;
-        return new Vector2(rotX * 0.01f, rotY * 0.01f);
+        float localX = x - z;
+        float localY = y * Y_CORRECT + (x + z) * W_H_RATE;
+        return new Vector2(localX * 0.01f, localY * 0.01f);
     }
     public Vector2 FindNodeInMaps(Vector3 target)
     {
-        Vector2 relative = transform.InverseTransformPoint(target);
+        Vector2 localTarget = transform.InverseTransformPoint(target);
 
-        float x = relative.x * 100;
+        float x = localTarget.x * 100;
         // Inverts NodeToLocalPos to recover grid coordinates from a local point; it depends on
         // W_H_RATE not being zero.
-        int z = Mathf.RoundToInt((relative.y * 100 - x * W_H_RATE) / (2 * W_H_RATE));
-        int xn = Mathf.FloorToInt(Mathf.RoundToInt(x + z) / (cellSize));
-        int zn = Mathf.FloorToInt(z / (cellSize));
-        return new Vector2(xn, zn);
+        int z = Mathf.RoundToInt((localTarget.y * 100 - x * W_H_RATE) / (2 * W_H_RATE));
+        int nodeX = Mathf.FloorToInt(Mathf.RoundToInt(x + z) / (cellSize));
+        int nodeZ = Mathf.FloorToInt(z / (cellSize));
+        return new Vector2(nodeX, nodeZ);
     }
 
     public Vector2 NodeToCenterLocalPos(float nodeX, float nodeZ)
@@ -771,9 +771,9 @@ public class Odat : MonoBehaviour
         float y = 0;
         float z = nodeZ * cellSize + cellSize / 2;
 
-        float rotX = x - z;
-        float rotY = y * Y_CORRECT + (x + z) * W_H_RATE;
-        return new Vector2(rotX * 0.01f, rotY * 0.01f);
+        float localX = x - z;
+        float localY = y * Y_CORRECT + (x + z) * W_H_RATE;
+        return new Vector2(localX * 0.01f, localY * 0.01f);
     }
     public void ChuyenMauDo()
     {
