@@ -201,7 +201,7 @@ public class ChuongVatNuoi : MonoBehaviour {
                                 } else {
                                     checkXayDung = false;
                                     StartCoroutine(HoanThanhXay());
-                                    StartCoroutine(delay4());
+                                    StartCoroutine(delayBanTay());
                                     return;
                                 }
                             } else {
@@ -248,7 +248,7 @@ public class ChuongVatNuoi : MonoBehaviour {
     /// <summary>
     /// Hides the tutorial pointer for 1 second while the finish effect plays.
     /// </summary>
-    IEnumerator delay4() {
+    IEnumerator delayBanTay() {
         Manager.instance.obj.transform.localScale = Vector3.zero;
         yield return new WaitForSeconds(1);
         Manager.instance.obj.transform.localScale = Vector3.one;

@@ -286,7 +286,7 @@ public class NhaMay : MonoBehaviour
                     // hoan thanh xay
                     if (PlayerPrefs.HasKey("huongdan"))
                     {
-                        StartCoroutine(delay());
+                        StartCoroutine(delayBanTay());
                     }
                     StartCoroutine(HoanThanhXay());
                 }
@@ -330,7 +330,7 @@ public class NhaMay : MonoBehaviour
         }
     }
 
-    IEnumerator delay()
+    IEnumerator delayBanTay()
     {
         Manager.instance.obj.transform.localScale = Vector3.zero;
         yield return new WaitForSeconds(1f);

@@ -240,7 +240,7 @@ public class Odat : MonoBehaviour
                         else
                         {
                             checkXayDung = false;
-                            StartCoroutine(delay4());
+                            StartCoroutine(delayBanTay());
                             StartCoroutine(HoanThanhXay());
                         }
                     }
@@ -277,7 +277,7 @@ public class Odat : MonoBehaviour
                                 {
                                     if (PlayerPrefs.GetInt("huongdan") == 12)
                                     {
-                                        StartCoroutine(delay3());
+                                        StartCoroutine(delayNhaCho());
                                     }
                                     ThuHoach();
                                 }
@@ -288,13 +288,13 @@ public class Odat : MonoBehaviour
             }
         }
     }
-    IEnumerator delay4()
+    IEnumerator delayBanTay()
     {
         Manager.instance.obj.transform.localScale = Vector3.zero;
         yield return new WaitForSeconds(1f);
         Manager.instance.obj.transform.localScale = Vector3.one;
     }
-    IEnumerator delay3()
+    IEnumerator delayNhaCho()
     {
         yield return new WaitForSeconds(1f);
         Manager.instance.MoveCam(GameObject.Find("NhaCho").transform.position);
@@ -396,7 +396,7 @@ public class Odat : MonoBehaviour
     {
         if(PlayerPrefs.GetInt("huongdan") == 9)
         {
-            StartCoroutine(delayHd());
+            StartCoroutine(delayHdTrongCay());
         }
         if (PlayerPrefs.GetInt("usd") >= Manager.instance.ns.data[id].giamua)
         {
@@ -432,7 +432,7 @@ public class Odat : MonoBehaviour
         }
         btnSetting.instance.click();
     }
-    IEnumerator delayHd()
+    IEnumerator delayHdTrongCay()
     {
         yield return new WaitForSeconds(3f);
         Manager.instance.SinhBanTay(transform.GetChild(1).position);
@@ -546,10 +546,10 @@ public class Odat : MonoBehaviour
         SetOderBuild();
         if(PlayerPrefs.GetInt("huongdan") == 5)
         {
-            StartCoroutine(delayHD());
+            StartCoroutine(delayHdMoRong());
         }
     }
-    IEnumerator delayHD()
+    IEnumerator delayHdMoRong()
     {
         yield return new WaitForSeconds(1f);
         Manager.instance.SinhBanTay(GameObject.Find("icon_morong (13)").transform.position);
